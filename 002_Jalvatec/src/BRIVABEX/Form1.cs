@@ -1,5 +1,3 @@
-using EricssonWirelessManager;
-
 namespace BRIVABEX
 {
     /// <summary>

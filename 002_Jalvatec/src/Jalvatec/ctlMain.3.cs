@@ -12,15 +12,11 @@ using System.Runtime.InteropServices;
 using System.Security.Principal;
 using Microsoft.Win32;
 
-using EricssonWirelessManager;
 using Jalvatec;
 using Ini;
-using Rasapi32;
 
 
-using lib_xmlOper;
 using PluginInterface;
-using Modem_COMMON;
 
 namespace Jalvatec
 {
