@@ -177,12 +177,12 @@ namespace XmlHelper
             // name in XPath only matches elements that have no namespace.
             nsmgr.AddNamespace("x","urn:schemas-microsoft-com:asm.v1");
             var navigator = doc.CreateNavigator().SelectSingleNode("//x:assemblyBinding", nsmgr);
-            // Each call appends another probing element rather than replacing one. The navigator
-            // then moves to the first probing child, which may be an earlier one such as the
-            // template's.
-            navigator.AppendChildElement("", "probing", "urn:schemas-microsoft-com:asm.v1", "");
+            // A probing element is appended only when there is none. The navigator then moves to
+            // the first probing child, the one GetBindingNodeAttribute reads, and sets privatePath
+            // there, replacing a value already present such as the template's empty one.
+            if (navigator.SelectSingleNode("x:probing", nsmgr) == null) navigator.AppendChildElement("", "probing", "urn:schemas-microsoft-com:asm.v1", "");
             navigator.MoveToChild("probing", "urn:schemas-microsoft-com:asm.v1");
-            navigator.CreateAttribute("", "privatePath", "", attr_value);            
+            ((XmlElement)navigator.UnderlyingObject).SetAttribute("privatePath", attr_value);
             navigator.MoveToRoot();
             doc.Save(xmlfile);
         }
