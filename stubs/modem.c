@@ -1,0 +1,329 @@
+/*
+ * Stands in for the modem library \Plugins\Jalvatec\ATPoor.dll (EWF_HSPA_* calls of
+ * Jalvatec.HSPA and GpsUtility.library.Gps_API) and the dial-up library
+ * \Plugins\Jalvatec\DialUp.dll. Answers come from the hardware file; what the modem keeps
+ * (PIN, PIN lock, tries left, APN, generation mode) is written back to it.
+ */
+#include "hardware.h"
+#include <stdint.h>
+#include <stdlib.h>
+#include <string.h>
+#include <time.h>
+
+typedef struct {            /* Jalvatec.SBaseStation as marshalled */
+    uint32_t uState;
+    char LongBaseOperaterName[30];
+    char ShortBaseOperaterName[20];
+    char MMCMNC[10];
+    uint32_t Mode;
+} SBaseStation;
+
+static int unlocked;        /* PIN given since the program started */
+static int answered;        /* the ringing call was answered */
+static char hung_up[100];   /* the ring that Call_HangUp ended */
+static char entry[100];     /* dial-up entry made by CreateGPRSEntry */
+static int connected;
+static struct timespec since;
+
+int EWF_HSPA_Init(void)
+{
+    SAY("modem: init");
+    return hw_int("modem", 0) ? 0 : 5;
+}
+
+int EWF_HSPA_InitSIM(void) { SAY("modem: init SIM"); return 0; }
+int EWF_HSPA_SetUSTSMode(int mode) { SAY("modem: USTS mode %d", mode); return 0; }
+void EWF_HSPA_SetDisplayCallInNumber(void) { SAY("modem: show calling number"); }
+int EWF_HSPA_CloseComPort(void) { SAY("modem: close COM port"); return 0; }
+
+void EWF_HSPA_SetGPSMode(unsigned char connect_status, unsigned char gps_mode)
+{
+    SAY("modem: GPS mode %u, connect status %u", gps_mode, connect_status);
+}
+
+/* ---- PIN ---- */
+
+static int right_pin(const unsigned char *p, const char *what)
+{
+    char given[100], pin[100];
+    bare_text(p, given);
+    hw_get("pin", pin, sizeof pin);
+    SAY("modem: %s with PIN \"%s\"", what, given);
+    if (strcmp(given, pin) == 0)
+        return 1;
+    if (hw_int("pin_tries", 0) > 0)
+        hw_set_int("pin_tries", hw_int("pin_tries", 0) - 1);
+    return 0;
+}
+
+unsigned short EWF_HSPA_GetPinStatus(void)
+{
+    return hw_int("pin_lock", 0) && !unlocked ? 1 : 0;
+}
+
+int EWF_HSPA_UnLockPin(const unsigned char *pin)
+{
+    if (!right_pin(pin, "unlock SIM"))
+        return 0;
+    unlocked = 1;
+    return 1;
+}
+
+int EWF_HSPA_EnablePin(const unsigned char *pin)
+{
+    if (!right_pin(pin, "lock on"))
+        return 0;
+    hw_set("pin_lock", "1");
+    return 1;
+}
+
+int EWF_HSPA_DisablePin(const unsigned char *pin)
+{
+    if (!right_pin(pin, "lock off"))
+        return 0;
+    hw_set("pin_lock", "0");
+    return 1;
+}
+
+int EWF_HSPA_QueryPinStatus(void)
+{
+    return hw_int("pin_lock", 0) != 0;
+}
+
+int EWF_HSPA_ChangePinCode(const unsigned char *old, const unsigned char *new1, const unsigned char *new2)
+{
+    char o[100], a[100], b[100], pin[100];
+    bare_text(old, o);
+    bare_text(new1, a);
+    bare_text(new2, b);
+    hw_get("pin", pin, sizeof pin);
+    SAY("modem: change PIN \"%s\" to \"%s\" / \"%s\"", o, a, b);
+    if (strcmp(o, pin) != 0 || strcmp(a, b) != 0)
+        return 1;
+    hw_set("pin", a);
+    return 0;
+}
+
+void EWF_HSPA_GetPinRemaining(unsigned short *pin1, unsigned short *pin2, unsigned short *puk1, unsigned short *puk2)
+{
+    *pin1 = (unsigned short)hw_int("pin_tries", 0);
+    *pin2 = 3;
+    *puk1 = 10;
+    *puk2 = 10;
+}
+
+/* ---- settings and state ---- */
+
+int EWF_HSPA_SetAPN(const unsigned char *apn)
+{
+    char v[100];
+    bare_text(apn, v);
+    SAY("modem: set APN \"%s\"", v);
+    hw_set("apn", v);
+    return 0;
+}
+
+int EWF_HSPA_GetAPN(unsigned char *buf, int size)
+{
+    char v[256];
+    hw_get("apn", v, sizeof v);
+    put_text(buf, size, v);
+    return 0;
+}
+
+int EWF_HSPA_GetOperatorName(unsigned char *buf, int size)
+{
+    char v[256];
+    hw_get("operator", v, sizeof v);
+    put_text(buf, size, v);
+    return *v ? 0 : 1;
+}
+
+int EWF_HSPA_QueryFWVersion(unsigned char *buf, int size)
+{
+    char v[256];
+    hw_get("firmware", v, sizeof v);
+    put_text(buf, size, v);
+    return 0;
+}
+
+int EWF_HSPA_QueryIMSI(unsigned char *buf, int size)
+{
+    char v[256];
+    hw_get("imsi", v, sizeof v);
+    put_text(buf, size, v);
+    return 0;
+}
+
+int EWF_HSPA_QueryModule(void) { return hw_int("model", 0); }
+int EWF_HSPA_GetSignalQuality(void) { return hw_int("signal", 99); }
+int EWF_HSPA_QueryCurrentMode(void) { return hw_int("mode", 0); }
+int EWF_HSPA_QueryUSTSEvent(void) { return hw_int("usts", 0); }
+
+/* Takes 0 auto, 1 GSM, 2 WCDMA; the query answers 1 for WCDMA, 3 for GSM, 0 for auto. */
+int EWF_HSPA_SetGenerationMode(int mode)
+{
+    SAY("modem: generation mode %d (%s)", mode, mode == 1 ? "GSM" : mode == 2 ? "WCDMA" : "auto");
+    hw_set_int("generation", mode);
+    return 0;
+}
+
+int EWF_HSPA_QueryGenerationMode(void)
+{
+    int mode = hw_int("generation", 0);
+    return mode == 2 ? 1 : mode == 1 ? 3 : 0;
+}
+
+/* ---- site survey: survey1, survey2, ... = state,long name,short name,MCC/MNC,mode ---- */
+
+static int survey(int i, char *out, int size)
+{
+    char key[24];
+    snprintf(key, sizeof key, "survey%d", i + 1);
+    return hw_get(key, out, size) && *out;
+}
+
+int EWF_HSPA_QueryField(void)
+{
+    char v[256];
+    int n = 0;
+    while (survey(n, v, sizeof v))
+        n++;
+    return n;
+}
+
+void EWF_HSPA_GetFieldData(int i, SBaseStation *s)
+{
+    char v[256], *f[5] = { 0 }, *p = v;
+    int k;
+    memset(s, 0, sizeof *s);
+    if (!survey(i, v, sizeof v))
+        return;
+    for (k = 0; k < 5 && p; k++) {
+        f[k] = p;
+        p = strchr(p, ',');
+        if (p)
+            *p++ = 0;
+    }
+    s->uState = f[0] ? (uint32_t)atoi(f[0]) : 0;
+    snprintf(s->LongBaseOperaterName, sizeof s->LongBaseOperaterName, "%s", f[1] ? f[1] : "");
+    snprintf(s->ShortBaseOperaterName, sizeof s->ShortBaseOperaterName, "%s", f[2] ? f[2] : "");
+    snprintf(s->MMCMNC, sizeof s->MMCMNC, "%s", f[3] ? f[3] : "");
+    s->Mode = f[4] ? (uint32_t)atoi(f[4]) : 0;
+}
+
+/* ---- voice: call= holds a ringing call's number ---- */
+
+static int ringing(char *number, int size)
+{
+    hw_get("call", number, size);
+    if (!*number) {
+        hung_up[0] = 0;
+        answered = 0;
+        return 0;
+    }
+    return strcmp(number, hung_up) != 0;
+}
+
+int EWF_HSPA_Call_Status(void)
+{
+    char n[100];
+    if (!ringing(n, sizeof n))
+        return 0;
+    return answered ? 2 : 1;
+}
+
+int EWF_HSPA_GetCallInNumber(unsigned char *buf, int size)
+{
+    char n[100];
+    put_text(buf, size, ringing(n, sizeof n) ? n : "");
+    return 0;
+}
+
+static void sized_text(const unsigned char *p, int size, char out[100])
+{
+    int i;
+    for (i = 0; p && i < size && i < 99; i++)
+        out[i] = (char)p[i];
+    out[i] = 0;
+}
+
+int EWF_HSPA_Call(const unsigned char *phone, int size)
+{
+    char n[100], t[100];
+    sized_text(phone, size, t);
+    if (ringing(n, sizeof n) && !answered) {
+        answered = 1;
+        SAY("modem: answer the call from %s", n);
+    } else {
+        SAY("modem: call \"%s\"", t);
+    }
+    return 0;
+}
+
+int EWF_HSPA_CallExtension(const unsigned char *digit, int size)
+{
+    char t[100];
+    sized_text(digit, size, t);
+    SAY("modem: send digit \"%s\"", t);
+    return 0;
+}
+
+void EWF_HSPA_Call_HangUp(void)
+{
+    char n[100];
+    if (ringing(n, sizeof n))
+        snprintf(hung_up, sizeof hung_up, "%s", n);
+    answered = 0;
+    SAY("modem: hang up");
+}
+
+/* ---- DialUp.dll ---- */
+
+uint32_t EWF_HSPA_CreateGPRSEntry(const char *name, const char *number)
+{
+    SAY("dialup: create entry \"%s\" number \"%s\"", name ? name : "", number ? number : "");
+    if (!name || !*name || !number || !*number)
+        return 0;
+    snprintf(entry, sizeof entry, "%s", name);
+    return 1;
+}
+
+uint32_t EWF_HSPA_DialUpConnect(const char *name, const char *number, const char *user,
+                                const char *password, const char *domain)
+{
+    char op[256];
+    SAY("dialup: connect \"%s\" number \"%s\" user \"%s\" %s password, domain \"%s\"",
+        name ? name : "", number ? number : "", user ? user : "",
+        password && *password ? "with" : "no", domain ? domain : "");
+    hw_get("operator", op, sizeof op);
+    if (!name || !*entry || strcmp(name, entry) != 0 || !*op)
+        return 0;
+    connected = 1;
+    clock_gettime(CLOCK_MONOTONIC, &since);
+    return 1;
+}
+
+uint32_t EWF_HSPA_DialUpStatus(uint32_t *rx, uint32_t *tx, uint32_t *duration)
+{
+    struct timespec now;
+    if (connected && hw_int("link_drop", 0)) {
+        connected = 0;
+        SAY("dialup: link dropped");
+    }
+    *rx = 0;
+    *tx = 0;
+    *duration = 0;
+    if (!connected)
+        return 0;
+    clock_gettime(CLOCK_MONOTONIC, &now);
+    *duration = (uint32_t)((now.tv_sec - since.tv_sec) * 1000 + (now.tv_nsec - since.tv_nsec) / 1000000);
+    return 1;
+}
+
+uint32_t EWF_HSPA_DialUpDisconnect(void)
+{
+    SAY("dialup: disconnect");
+    connected = 0;
+    return 0;
+}
