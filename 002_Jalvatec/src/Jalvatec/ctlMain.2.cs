@@ -1103,10 +1103,11 @@ namespace Jalvatec
                     Console.WriteLine(exc.Message.ToString());
                 }
 
-                // The display changes only when the modem status differs from oldStatus. Status 1
-                // means incoming, 2 connected, 3 ended.
+                // The display changes only when the modem status differs from oldStatus, which
+                // records the status last shown. Status 1 means incoming, 2 connected, 3 ended.
                 if (oldStatus != Status)
                 {
+                    oldStatus = Status;
                     if (Status == 1)
                     {
                         // The caller number is read into a fixed 16-byte buffer. A first byte of 0

@@ -14,6 +14,41 @@ namespace Jalvatec
 {
     public partial class ctlMain : UserControl
     {
+        private IPluginHost myHost;
+        private IPlugin myPlugin;
+        // Every PIN, APN, phone number and name goes to and from the modem as ASCII bytes.
+        private Encoding ACE = Encoding.ASCII;
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool ShowWindow(int hWnd, int nCmdShow);
+
+        // ushort because EWF_HSPA_GetPinRemaining fills them by ref.
+        private ushort pin1, pin2, puk1, puk2;
+        private int SignalQuality, CurrentMode, USTSEvent, mode, gConnect_Status, globeCount, gCount, gCountConnect, gHideFormCount, oldStatus, Panelx, Panely;
+        private bool gSettingModify_Temp, gdebugScreen, gModifySetting, gPingServer, gAutoReDial, gAutoDial, gLog, gLockSIM, gSupportVoice, gStop, bCreateFtpTestFile;
+        // A worker is started only while its flag is true, so these start true.
+        private bool bShowConnectionSpeed = true, bSignalQualityCompleted = true, bQueryModeCompleted = true;
+        private string gServerIP, gUserName, gPassword, gProfilename, gPhoneNumber, gAPN, gSIM, platform;
+        private SBaseStation StationInformation;
+
+        // Settings, logs and the FTP test files all lie in the plug-in's folder.
+        private string IniPath = CrossOS.CsPath(Application.StartupPath + @"\Plugins\Jalvatec\Default.ini");
+        private string UserIniPath = CrossOS.CsPath(Application.StartupPath + @"\Plugins\Jalvatec\User.ini");
+        private string APNIniPath = CrossOS.CsPath(Application.StartupPath + @"\Plugins\Jalvatec\APN.ini");
+        private string SIMHolderPath = CrossOS.CsPath(Application.StartupPath + @"\Plugins\Jalvatec\SIMHolder.ini");
+        // Prefix of the module log; WriteModuleLog adds "_yyyy-MM-dd.txt".
+        private string ModuleLogPath = CrossOS.CsPath(Application.StartupPath + @"\Plugins\Jalvatec\ModuleLog");
+        private string sUpLoadFile = CrossOS.CsPath(Application.StartupPath + @"\Plugins\Jalvatec\upload.txt");
+        private string sDownLoadFile = CrossOS.CsPath(Application.StartupPath + @"\Plugins\Jalvatec\download.txt");
+
+        /// <summary>
+        /// The FTP test file is made once here, as ftp_Check refuses every test until it exists.
+        /// </summary>
+        public ctlMain()
+        {
+            InitializeComponent();
+            bkg_CreateFtpTestFile.RunWorkerAsync();
+        }
+
         public IPluginHost PluginHost
         {
             get { return myHost; }
@@ -561,8 +596,9 @@ namespace Jalvatec
 
             }
             // The operator name also acts as a state flag: an empty label means "not registered"
-            // to both the auto dial check and the retry logic in ShowConnectionSpeed.
-            this.label_OperatorName.Text = ACE.GetString(pbyVersion);
+            // to both the auto dial check and the retry logic in ShowConnectionSpeed, so the
+            // buffer's unused zero bytes are left out of it.
+            this.label_OperatorName.Text = ACE.GetString(pbyVersion).TrimEnd('\0');
 
             //Modify 2010.01.15
             if (System.IO.File.Exists(UserIniPath) == false)
