@@ -1,0 +1,87 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using Xunit;
+
+namespace Tests
+{
+    [Collection("Hardware file")]
+    public class FtpTests
+    {
+        /// <summary>
+        /// Runs the given test against a real FTP server on this machine, user "user", password
+        /// "pass", serving a folder of its own.
+        /// </summary>
+        private static void WithServer(Action<string, string> test)
+        {
+            string root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(root);
+            TcpListener free = new TcpListener(System.Net.IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            Process server = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-m pyftpdlib -i 127.0.0.1 -p " + port + " -w -d " + root + " -u user -P pass") { UseShellExecute = false, RedirectStandardError = true });
+            try
+            {
+                for (int wait = 0; wait < 100; wait++)
+                {
+                    try { new TcpClient("127.0.0.1", port).Close(); break; }
+                    catch (SocketException) { System.Threading.Thread.Sleep(100); }
+                }
+                test("127.0.0.1:" + port, root);
+            }
+            finally
+            {
+                server.Kill();
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void LoopTestUploadsDownloadsAndLogsEachLoop()
+        {
+            using (Rig rig = new Rig())
+            {
+                rig.Start();
+                WithServer((server, root) =>
+                {
+                    rig.Click("button_ftp_Click");
+                    rig.Type("textBox_SrvIP", server);
+                    rig.Type("textBox_UserID", "user");
+                    rig.Type("textBox_UserPWD", "pass");
+                    rig.Type("textBox_Loop", "2");
+                    rig.Click("button_Loop_test_Click");
+
+                    Assert.Empty(rig.Messages);
+                    Assert.Equal(new FileInfo(Path.Combine(Rig.Folder, "upload.txt")).Length, new FileInfo(Path.Combine(root, "upload.txt")).Length);
+                    string[] log = File.ReadAllLines(Path.Combine(Rig.Folder, "Log.txt"));
+                    Assert.Equal(2, log.Length);
+                    Assert.All(log, line => Assert.Matches(@"  Loop =2 DL Speed= \d+KB/S, UpLoad Speed = \d+KB/S$", line));
+                    long best = long.Parse(rig.Text("label_best_DWLoad")), worst = long.Parse(rig.Text("label_Worst_DWLoad"));
+                    Assert.InRange(long.Parse(rig.Text("label_Ave_DWLoad")), worst, best);
+
+                    rig.Click("button_ftp_Download_Speed_Test_Click");
+                    Assert.Matches(@"^Downloading \d+ KB$", rig.Text("label_Ftp_status"));
+                });
+            }
+        }
+
+        [Fact]
+        public void LoopTestNeedsAServerAndOneToNineLoops()
+        {
+            using (Rig rig = new Rig())
+            {
+                rig.Start();
+                rig.Type("textBox_SrvIP", "");
+                rig.Click("button_Loop_test_Click");
+                rig.Type("textBox_SrvIP", "127.0.0.1:1");
+                rig.Type("textBox_Loop", "10");
+                rig.Click("button_Loop_test_Click");
+                Assert.Equal(new[] { "Please give the ftp server name.", "Please enter value between 1~9" }, rig.Messages);
+                Assert.Equal("1", rig.Text("textBox_Loop"));
+                Assert.False(File.Exists(Path.Combine(Rig.Folder, "Log.txt")));
+            }
+        }
+    }
+}

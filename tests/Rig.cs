@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Jalvatec;
+
+namespace Tests
+{
+    /// <summary>
+    /// Shows ctlMain in a form as ESS does, on a hardware file of its own for the stand-ins, and
+    /// calls its handlers by name. Message boxes and the PIN dialog are answered while they are
+    /// open, and their texts kept in Messages.
+    /// </summary>
+    public sealed class Rig : IDisposable
+    {
+        public static readonly string Folder = CrossOS.CsPath(Application.StartupPath + @"\Plugins\Jalvatec");
+
+        public const string Hardware = "modem=1\npin=1234\npin_lock=0\npin_tries=3\noperator=Example Mobile\n"
+            + "signal=20\nmode=5\nmodel=2\nfirmware=1.00.05\nimsi=001010123456789\napn=internet\n"
+            + "generation=0\nusts=0\nsurvey1=2,Example Mobile,EXMOBILE,00101,2\n"
+            + "survey2=1,Sample Telecom,SAMPLE,00102,0\ncall=\nlink_drop=0\nboard=ARK-2151V\ngpio8=1\n";
+
+        public readonly string HardwareFile = Path.GetTempFileName();
+        public readonly List<string> Messages = new List<string>();
+        public DialogResult Answer = DialogResult.OK;
+        public string PinToEnter = "";
+        public ctlMain Main;
+        private Form form;
+        private Timer answering = new Timer();
+
+        /// <summary>
+        /// Starts from the default settings alone; each change is a key=value line of the
+        /// hardware file.
+        /// </summary>
+        public Rig(params string[] changes)
+        {
+            Directory.CreateDirectory(Folder);
+            foreach (string file in Directory.GetFiles(Folder))
+                File.Delete(file);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Default.ini"), Path.Combine(Folder, "Default.ini"));
+            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            File.WriteAllText(HardwareFile, Hardware);
+            Environment.SetEnvironmentVariable("HARDWARE_FILE", HardwareFile);
+            Set(changes);
+            answering.Interval = 100;
+            answering.Tick += CloseDialogs;
+            answering.Start();
+        }
+
+        public void Set(params string[] changes)
+        {
+            List<string> lines = File.ReadAllLines(HardwareFile).ToList();
+            foreach (string change in changes)
+            {
+                string key = change.Substring(0, change.IndexOf('=') + 1);
+                lines.RemoveAll(l => l.StartsWith(key));
+                lines.Add(change);
+            }
+            File.WriteAllLines(HardwareFile, lines);
+        }
+
+        public string Get(string key)
+        {
+            return File.ReadAllLines(HardwareFile).First(l => l.StartsWith(key + "=")).Substring(key.Length + 1);
+        }
+
+        /// <summary>
+        /// Shows a new ctlMain, which runs ctlMain_Load, and waits for the FTP test file. The
+        /// timers are stopped so that only a test's own calls reach the modem.
+        /// </summary>
+        public ctlMain Start()
+        {
+            Close();
+            Main = new ctlMain();
+            form = new Form();
+            form.ClientSize = Main.Size;
+            form.Controls.Add(Main);
+            form.Show();
+            foreach (string timer in new[] { "timer1", "timer_Call", "timer_HideForm", "timer_PinTest" })
+                Field<Timer>(timer).Enabled = false;
+            Until(() => Field<bool>("bCreateFtpTestFile"));
+            return Main;
+        }
+
+        public void Until(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!done() && DateTime.Now < end)
+                Application.DoEvents();
+        }
+
+        public object Call(string method, params object[] args)
+        {
+            try
+            {
+                return typeof(ctlMain).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Main, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        public void Click(string handler)
+        {
+            Call(handler, Main, EventArgs.Empty);
+        }
+
+        public T Field<T>(string name)
+        {
+            return (T)typeof(ctlMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Main);
+        }
+
+        public string Text(string control)
+        {
+            return Field<Control>(control).Text;
+        }
+
+        public void Type(string control, string text)
+        {
+            Field<Control>(control).Text = text;
+        }
+
+        public string Setting(string file, string section, string key)
+        {
+            return new Ini.IniFile(Path.Combine(Folder, file)).IniReadValue(section, key);
+        }
+
+        private void CloseDialogs(object sender, EventArgs e)
+        {
+            foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
+            {
+                FieldInfo text = open.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                if (text != null)
+                {
+                    Messages.Add((string)text.GetValue(open));
+                    open.DialogResult = Answer;
+                    open.Close();
+                }
+                else if (open is EnterPinCode)
+                {
+                    BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                    Messages.Add(((Control)typeof(EnterPinCode).GetField("label4", flags).GetValue(open)).Text);
+                    ((Control)typeof(EnterPinCode).GetField("textBox_PinCode", flags).GetValue(open)).Text = PinToEnter;
+                    typeof(EnterPinCode).GetMethod("button_pincode_OK_Click", flags).Invoke(open, new object[] { open, EventArgs.Empty });
+                }
+            }
+        }
+
+        private void Close()
+        {
+            if (form != null)
+                form.Dispose();
+        }
+
+        /// <summary>
+        /// The stand-in keeps its data link for the whole test run, so it is ended here.
+        /// </summary>
+        public void Dispose()
+        {
+            answering.Dispose();
+            Close();
+            HSPA.EWF_HSPA_DialUpDisconnect();
+            Environment.SetEnvironmentVariable("HARDWARE_FILE", null);
+            File.Delete(HardwareFile);
+        }
+    }
+}
