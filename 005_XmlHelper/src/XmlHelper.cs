@@ -180,7 +180,8 @@ namespace XmlHelper
             // A probing element is appended only when there is none. The navigator then moves to
             // the first probing child, the one GetBindingNodeAttribute reads, and sets privatePath
             // there, replacing a value already present such as the template's empty one.
-            if (navigator.SelectSingleNode("x:probing", nsmgr) == null) navigator.AppendChildElement("", "probing", "urn:schemas-microsoft-com:asm.v1", "");
+            if (navigator.SelectSingleNode("x:probing", nsmgr) == null)
+                navigator.AppendChildElement("", "probing", "urn:schemas-microsoft-com:asm.v1", "");
             navigator.MoveToChild("probing", "urn:schemas-microsoft-com:asm.v1");
             ((XmlElement)navigator.UnderlyingObject).SetAttribute("privatePath", attr_value);
             navigator.MoveToRoot();
