@@ -123,13 +123,17 @@ int EWF_HSPA_SetAPN(const unsigned char *apn)
     return 0;
 }
 
-int EWF_HSPA_GetAPN(unsigned char *buf, int size)
+/* Text getters fill the caller's buffer with the value of one key. */
+static void key_text(const char *key, unsigned char *buf, int size)
 {
     char v[256];
-    hw_get("apn", v, sizeof v);
+    hw_get(key, v, sizeof v);
     put_text(buf, size, v);
-    return 0;
 }
+
+int EWF_HSPA_GetAPN(unsigned char *buf, int size) { key_text("apn", buf, size); return 0; }
+int EWF_HSPA_QueryFWVersion(unsigned char *buf, int size) { key_text("firmware", buf, size); return 0; }
+int EWF_HSPA_QueryIMSI(unsigned char *buf, int size) { key_text("imsi", buf, size); return 0; }
 
 int EWF_HSPA_GetOperatorName(unsigned char *buf, int size)
 {
@@ -137,22 +141,6 @@ int EWF_HSPA_GetOperatorName(unsigned char *buf, int size)
     hw_get("operator", v, sizeof v);
     put_text(buf, size, v);
     return *v ? 0 : 1;
-}
-
-int EWF_HSPA_QueryFWVersion(unsigned char *buf, int size)
-{
-    char v[256];
-    hw_get("firmware", v, sizeof v);
-    put_text(buf, size, v);
-    return 0;
-}
-
-int EWF_HSPA_QueryIMSI(unsigned char *buf, int size)
-{
-    char v[256];
-    hw_get("imsi", v, sizeof v);
-    put_text(buf, size, v);
-    return 0;
 }
 
 int EWF_HSPA_QueryModule(void) { return hw_int("model", 0); }

@@ -10,8 +10,8 @@ namespace Tests
 {
     /// <summary>
     /// Shows ctlMain in a form as ESS does, on a hardware file of its own for the stand-ins, and
-    /// calls its handlers by name. Message boxes and the PIN dialog are answered while they are
-    /// open, and their texts kept in Messages.
+    /// calls its handlers by name. Message boxes are answered OK and the PIN dialog with
+    /// PinToEnter while they are open, and their texts kept in Messages.
     /// </summary>
     public sealed class Rig : IDisposable
     {
@@ -24,7 +24,6 @@ namespace Tests
 
         public readonly string HardwareFile = Path.GetTempFileName();
         public readonly List<string> Messages = new List<string>();
-        public DialogResult Answer = DialogResult.OK;
         public string PinToEnter = "";
         public ctlMain Main;
         private Form form;
@@ -136,7 +135,7 @@ namespace Tests
                 if (text != null)
                 {
                     Messages.Add((string)text.GetValue(open));
-                    open.DialogResult = Answer;
+                    open.DialogResult = DialogResult.OK;
                     open.Close();
                 }
                 else if (open is EnterPinCode)
