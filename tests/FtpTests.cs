@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
+using System.Windows.Forms;
 using Xunit;
 
 namespace Tests
@@ -46,12 +47,12 @@ namespace Tests
                 rig.Start();
                 WithServer((server, root) =>
                 {
-                    rig.Click("button_ftp_Click");
+                    rig.Click("button_ftp");
                     rig.Type("textBox_SrvIP", server);
                     rig.Type("textBox_UserID", "user");
                     rig.Type("textBox_UserPWD", "pass");
                     rig.Type("textBox_Loop", "2");
-                    rig.Click("button_Loop_test_Click");
+                    rig.Click("button_ftp_starttest");
 
                     Assert.Empty(rig.Messages);
                     Assert.Equal(new FileInfo(Path.Combine(Rig.Folder, "upload.txt")).Length, new FileInfo(Path.Combine(root, "upload.txt")).Length);
@@ -61,8 +62,10 @@ namespace Tests
                     long best = long.Parse(rig.Text("label_best_DWLoad")), worst = long.Parse(rig.Text("label_Worst_DWLoad"));
                     Assert.InRange(long.Parse(rig.Text("label_Ave_DWLoad")), worst, best);
 
-                    rig.Click("button_ftp_Download_Speed_Test_Click");
+                    rig.Click("Button_ftp_Result_OK");
+                    rig.Click("button_ftp_Download_Speed_Test");
                     Assert.Matches(@"^Downloading \d+ KB$", rig.Text("label_Ftp_status"));
+                    Assert.True(rig.Field<Control>("label_Ftp_status").Visible);
                 });
             }
         }
@@ -73,11 +76,12 @@ namespace Tests
             using (Rig rig = new Rig())
             {
                 rig.Start();
+                rig.Click("button_ftp");
                 rig.Type("textBox_SrvIP", "");
-                rig.Click("button_Loop_test_Click");
+                rig.Click("button_ftp_starttest");
                 rig.Type("textBox_SrvIP", "127.0.0.1:1");
                 rig.Type("textBox_Loop", "10");
-                rig.Click("button_Loop_test_Click");
+                rig.Click("button_ftp_starttest");
                 Assert.Equal(new[] { "Please give the ftp server name.", "Please enter value between 1~9" }, rig.Messages);
                 Assert.Equal("1", rig.Text("textBox_Loop"));
                 Assert.False(File.Exists(Path.Combine(Rig.Folder, "Log.txt")));

@@ -10,7 +10,7 @@ namespace Tests
 {
     /// <summary>
     /// Shows ctlMain in a form as ESS does, on a hardware file of its own for the stand-ins, and
-    /// calls its handlers by name. Message boxes are answered OK and the PIN dialog with
+    /// raises its controls' and timers' own events. Message boxes are answered OK and the PIN dialog with
     /// PinToEnter while they are open, and their texts kept in Messages.
     /// </summary>
     public sealed class Rig : IDisposable
@@ -90,21 +90,47 @@ namespace Tests
                 Application.DoEvents();
         }
 
-        public object Call(string method, params object[] args)
+        /// <summary>
+        /// Clicks a control as a user does: a Button through PerformClick, the picture boxes,
+        /// panels and radio buttons that serve as buttons through their own OnClick.
+        /// </summary>
+        public void Click(string control)
         {
+            Button button = Field<Control>(control) as Button;
+            if (button != null)
+                button.PerformClick();
+            else
+                Raise(control, "OnClick", EventArgs.Empty);
+        }
+
+        public void Tick(string timer)
+        {
+            Raise(timer, "OnTick", EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// One tick of timer1, waiting for the connection poll and the signal refresh it starts.
+        /// </summary>
+        public void Poll()
+        {
+            Tick("timer1");
+            Until(() => Field<bool>("bShowConnectionSpeed") && Field<bool>("bSignalQualityCompleted"));
+        }
+
+        /// <summary>
+        /// Raises an event of a control or timer of ctlMain through its protected On... method.
+        /// </summary>
+        public void Raise(string field, string method, EventArgs args)
+        {
+            object target = Field<object>(field);
             try
             {
-                return typeof(ctlMain).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Main, args);
+                target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { args.GetType() }, null).Invoke(target, new object[] { args });
             }
             catch (TargetInvocationException e)
             {
                 throw e.InnerException;
             }
-        }
-
-        public void Click(string handler)
-        {
-            Call(handler, Main, EventArgs.Empty);
         }
 
         public T Field<T>(string name)

@@ -56,13 +56,13 @@ namespace Tests
             using (Rig rig = new Rig())
             {
                 rig.Start();
-                rig.Click("button_Connect_Click");
+                rig.Click("Button_Connect");
                 Assert.False(rig.Field<Control>("textBox_NewAPN").Enabled);
-                rig.Call("ShowConnectionSpeed");
+                rig.Poll();
                 Assert.Matches(new Regex(@"^00 : 00 : 0\d$"), rig.Text("label_Connect_Time"));
                 Assert.Equal(1, rig.Field<int>("gConnect_Status"));
 
-                rig.Click("button_Disconnect_Click");
+                rig.Click("Button_Disconnect");
                 Assert.Equal("Disconnected !!", rig.Text("label_Connect_Time"));
                 Assert.True(rig.Field<Control>("textBox_NewAPN").Enabled);
             }
@@ -75,16 +75,16 @@ namespace Tests
             {
                 rig.Start();
                 rig.Field<CheckBox>("checkBox_Redial").Checked = true;
-                rig.Click("button_Connect_Click");
-                rig.Call("ShowConnectionSpeed");
+                rig.Click("Button_Connect");
+                rig.Poll();
                 rig.Set("link_drop=1");
                 // The poll at start, before the link, counted as the first.
                 for (int poll = 0; poll < 29; poll++)
-                    rig.Call("ShowConnectionSpeed");
+                    rig.Poll();
                 Assert.Equal(1, rig.Field<int>("gConnect_Status"));
 
                 rig.Set("link_drop=0");
-                rig.Call("ShowConnectionSpeed");
+                rig.Poll();
                 Assert.Equal(2, rig.Field<int>("gConnect_Status"));
                 Assert.Equal("Connecting...", rig.Text("label_Connect_Time"));
             }
@@ -97,10 +97,23 @@ namespace Tests
             {
                 rig.Start();
                 Assert.Equal("", rig.Text("label_OperatorName"));
+                string log = rig.Field<string>("ModuleLogPath") + "_" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt";
+                Func<int> retries = () => File.Exists(log) ? Regex.Matches(File.ReadAllText(log), " Init SIM fail, retry...").Count : 0;
+                // The poll at start counted as the first.
+                for (int poll = 0; poll < 29; poll++)
+                    rig.Poll();
+                Assert.Equal(0, retries());
+                for (int poll = 1; poll <= 3; poll++)
+                {
+                    rig.Poll();
+                    Assert.Equal(poll, retries());
+                }
+
                 rig.Set("operator=Late Operator");
-                for (int poll = 0; poll < 31; poll++)
-                    rig.Call("ShowConnectionSpeed");
+                rig.Poll();
+                rig.Poll();
                 Assert.Equal("Late Operator", rig.Text("label_OperatorName"));
+                Assert.Equal(4, retries());
             }
         }
 
@@ -113,9 +126,9 @@ namespace Tests
                 rig.Field<CheckBox>("checkBox_Log").Checked = true;
                 string log = rig.Field<string>("ModuleLogPath") + "_" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt";
                 for (int tick = 0; tick < 3; tick++)
-                    rig.Call("timer1_Tick", rig.Main, EventArgs.Empty);
+                    rig.Tick("timer1");
                 Assert.False(File.Exists(log));
-                rig.Call("timer1_Tick", rig.Main, EventArgs.Empty);
+                rig.Tick("timer1");
                 rig.Until(() => rig.Field<bool>("bSignalQualityCompleted"));
                 Assert.EndsWith(" SignalQuality : 25, Mode : HSUPA, Smart Temperature Supervisor : Warning", File.ReadAllText(log));
                 Assert.Equal("1", rig.Setting("Default.ini", "Info", "Log"));
@@ -128,18 +141,18 @@ namespace Tests
             using (Rig rig = new Rig())
             {
                 rig.Start();
-                rig.Click("button_setting_Click");
-                rig.Click("button_ModifyAPN_Click");
+                rig.Click("button_setting");
+                rig.Click("button_ModifyAPN");
                 rig.Type("textBox_NewAPN", "web.example");
-                rig.Click("button_NewAPN_Click");
-                rig.Click("button_Modify_Profile_Click");
+                rig.Click("button_NewAPN");
+                rig.Click("button_Modify_Profile");
                 rig.Type("textBox_NewProfileName", "Office");
-                rig.Click("button_NewProfile_Click");
-                rig.Click("button_Modify_UserSetting_Click");
+                rig.Click("button_NewProfile");
+                rig.Click("button_Modify_UserSetting");
                 rig.Type("textBox_NewUser", "alice");
                 rig.Type("textBox_NewPassword", "secret");
                 rig.Type("textBox_NewPhoneNumber", "*99***1#");
-                rig.Click("button_NewUserSetting_Click");
+                rig.Click("button_NewUserSetting");
                 Assert.Equal(new[] { "Update APN Success", "Update Profile Success", "Update User Setting Success" }, rig.Messages);
                 Assert.Equal("web.example", rig.Get("apn"));
                 Assert.Equal("Office", rig.Setting("User.ini", "Info", "Profile"));
@@ -160,8 +173,10 @@ namespace Tests
             {
                 File.WriteAllText(Path.Combine(Rig.Folder, "User.ini"), "[Info]\nAPN=internet\n");
                 rig.Start();
+                rig.Click("button_setting");
+                rig.Click("button_ModifyAPN");
                 rig.Type("textBox_NewAPN", new string('a', 99));
-                rig.Click("button_NewAPN_Click");
+                rig.Click("button_NewAPN");
                 Assert.Equal("Please enter no more than 99 characters", rig.Messages[0]);
                 Assert.Equal("internet", rig.Text("textBox_NewAPN"));
                 Assert.Equal("internet", rig.Get("apn"));
@@ -222,7 +237,7 @@ namespace Tests
                 rig.Start();
                 rig.Type("textBox_ServerIP", "127.0.0.1");
                 rig.Field<CheckBox>("checkBox_ServerIP").Checked = true;
-                rig.Call("timer_PinTest_Tick", rig.Main, EventArgs.Empty);
+                rig.Tick("timer_PinTest");
                 string log = rig.Field<string>("ModuleLogPath") + "_" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt";
                 Assert.EndsWith(" PING Server IP 127.0.0.1 Normal", File.ReadAllText(log));
             }
@@ -231,20 +246,24 @@ namespace Tests
         [Fact]
         public void UnreachableServerWithoutSignalDropsTheLink()
         {
-            using (Rig rig = new Rig())
+            using (Rig rig = new Rig("signal=0"))
             {
                 rig.Start();
-                rig.Click("button_Connect_Click");
-                rig.Set("signal=0");
-                // An address of the reserved block, which no ping reaches.
-                rig.Type("textBox_ServerIP", "240.0.0.1");
                 rig.Field<CheckBox>("checkBox_ServerIP").Checked = true;
-                rig.Call("bkg_ShowSignal_DoWork", rig.Main, null);
-                rig.Call("timer_PinTest_Tick", rig.Main, EventArgs.Empty);
                 string log = rig.Field<string>("ModuleLogPath") + "_" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt";
-                Assert.EndsWith(" PING Server IP 240.0.0.1 Fail", File.ReadAllText(log));
-                Assert.Equal("", rig.Text("label_OperatorName"));
-                Assert.Equal("Disconnected !!", rig.Text("label_Connect_Time"));
+                // A name that does not resolve, and an address of the reserved block, which no
+                // ping reaches.
+                foreach (string server in new[] { "nohost.invalid", "240.0.0.1" })
+                {
+                    rig.Click("Button_Connect");
+                    rig.Poll();
+                    Assert.Matches(new Regex(@"^00 : 00 : 0\d$"), rig.Text("label_Connect_Time"));
+                    rig.Type("textBox_ServerIP", server);
+                    rig.Tick("timer_PinTest");
+                    Assert.EndsWith(" PING Server IP " + server + " Fail", File.ReadAllText(log));
+                    Assert.Equal("", rig.Text("label_OperatorName"));
+                    Assert.Equal("Disconnected !!", rig.Text("label_Connect_Time"));
+                }
             }
         }
 
@@ -254,25 +273,25 @@ namespace Tests
             using (Rig rig = new Rig())
             {
                 rig.Start();
-                rig.Click("button_setting_Click");
-                rig.Click("button_pincode_Click");
-                rig.Click("radioButton_EnablePinCode_Click");
+                rig.Click("button_setting");
+                rig.Click("button_pincode");
+                rig.Click("radioButton_EnablePinCode");
                 Assert.Equal("PinCode(3) :", rig.Text("label4"));
                 rig.Type("textBox_PinCode", "1234");
-                rig.Click("button_ApplyPingCode_Click");
+                rig.Click("button_ApplyPingCode");
                 Assert.Equal("1", rig.Get("pin_lock"));
                 Assert.True(rig.Field<Control>("radioButton_unLockPinCode").Visible);
 
-                rig.Click("radioButton_ChangePinCode_Click");
+                rig.Click("radioButton_ChangePinCode");
                 rig.Type("textBox_PinCode", "1234");
                 rig.Type("textBox_NewPinCode", "4321");
                 rig.Type("textBox_NewPinCodeAgain", "4321");
-                rig.Click("button_ApplyPingCode_Click");
+                rig.Click("button_ApplyPingCode");
                 Assert.Equal("4321", rig.Get("pin"));
 
-                rig.Click("radioButton_unLockPinCode_Click");
+                rig.Click("radioButton_unLockPinCode");
                 rig.Type("textBox_PinCode", "4321");
-                rig.Click("button_ApplyPingCode_Click");
+                rig.Click("button_ApplyPingCode");
                 Assert.Equal("0", rig.Get("pin_lock"));
                 Assert.Equal(new[] { "Lock Pin Success", "Change Code Success", "UnLock Pin Success" }, rig.Messages);
             }
@@ -284,30 +303,31 @@ namespace Tests
             using (Rig rig = new Rig())
             {
                 rig.Start();
-                rig.Click("button_setting_Click");
-                rig.Click("button_pincode_Click");
-                rig.Click("radioButton_EnablePinCode_Click");
+                rig.Click("button_setting");
+                rig.Click("button_pincode");
+                rig.Click("radioButton_EnablePinCode");
                 rig.Type("textBox_PinCode", "1234");
-                rig.Click("button_ApplyPingCode_Click");
+                rig.Click("button_ApplyPingCode");
                 rig.Messages.Clear();
-                rig.Click("radioButton_unLockPinCode_Click");
+                rig.Click("radioButton_unLockPinCode");
                 rig.Type("textBox_PinCode", "9999");
-                rig.Click("button_ApplyPingCode_Click");
+                rig.Click("button_ApplyPingCode");
                 Assert.Equal("PinCode(2) ;", rig.Text("label4"));
+                rig.Click("radioButton_unLockPinCode");
                 rig.Type("textBox_PinCode", "123");
-                rig.Click("button_ApplyPingCode_Click");
-                rig.Click("radioButton_ChangePinCode_Click");
+                rig.Click("button_ApplyPingCode");
+                rig.Click("radioButton_ChangePinCode");
                 rig.Type("textBox_PinCode", "1234");
                 rig.Type("textBox_NewPinCode", "1111");
                 rig.Type("textBox_NewPinCodeAgain", "2222");
-                rig.Click("button_ApplyPingCode_Click");
+                rig.Click("button_ApplyPingCode");
                 Assert.Equal(new[] { "unlock fail", "Error Format", "Change Code Fail" }, rig.Messages);
                 Assert.Equal("1", rig.Get("pin_lock"));
                 Assert.Equal("1234", rig.Get("pin"));
 
                 KeyPressEventArgs letter = new KeyPressEventArgs('a'), digit = new KeyPressEventArgs('7');
-                rig.Call("textBox_PinCode_KeyPress", rig.Main, letter);
-                rig.Call("textBox_PinCode_KeyPress", rig.Main, digit);
+                rig.Raise("textBox_PinCode", "OnKeyPress", letter);
+                rig.Raise("textBox_PinCode", "OnKeyPress", digit);
                 Assert.True(letter.Handled);
                 Assert.False(digit.Handled);
             }
@@ -322,8 +342,8 @@ namespace Tests
                 rig.Start();
                 Assert.Equal("0", rig.Get("gpio8"));
                 Assert.True(rig.Field<RadioButton>("radioButton_SIM2").Checked);
-                rig.Click("button_setting_Click");
-                rig.Click("button_pincode_Click");
+                rig.Click("button_setting");
+                rig.Click("button_pincode");
                 Assert.True(rig.Field<Control>("groupBox1_SIM").Visible);
             }
         }
@@ -334,15 +354,18 @@ namespace Tests
             using (Rig rig = new Rig())
             {
                 rig.Start();
+                rig.Click("button_setting");
+                rig.Click("button_WirelessMode");
+                rig.Until(() => rig.Field<bool>("bQueryModeCompleted"));
                 rig.Field<RadioButton>("radioButton_GSMMode").Checked = true;
-                rig.Click("button_SetMode_Click");
+                rig.Click("button_SetMode");
                 Assert.Equal("1", rig.Get("generation"));
                 rig.Field<RadioButton>("radioButton_Auto").Checked = true;
-                rig.Click("button_WirelessMode_Click");
+                rig.Click("button_WirelessMode");
                 rig.Until(() => rig.Field<bool>("bQueryModeCompleted"));
                 Assert.True(rig.Field<RadioButton>("radioButton_GSMMode").Checked);
                 rig.Field<RadioButton>("radioButton_WCDMAMode").Checked = true;
-                rig.Click("button_SetMode_Click");
+                rig.Click("button_SetMode");
                 Assert.Equal("2", rig.Get("generation"));
             }
         }
@@ -353,27 +376,27 @@ namespace Tests
             using (Rig rig = new Rig())
             {
                 rig.Start();
-                rig.Click("button_phone_Click");
-                rig.Click("button_PKOther_Click");
-                rig.Click("button_PK1_Click");
-                rig.Click("button_PKOther_Click");
-                rig.Click("button_PK5_Click");
-                rig.Click("button_PK9_Click");
-                rig.Click("button_PKx_Click");
+                rig.Click("button_phone");
+                rig.Click("button_PKOther");
+                rig.Click("button_PK1");
+                rig.Click("button_PKOther");
+                rig.Click("button_PK5");
+                rig.Click("button_PK9");
+                rig.Click("button_PKx");
                 Assert.Equal("+15", rig.Text("textBox_Call"));
-                rig.Click("button_PK_Call_Click");
+                rig.Click("button_PK_Call");
                 Assert.Equal("---Calling +15", rig.Text("textBox_Call"));
-                rig.Click("button_PKEndCall_Click");
+                rig.Click("button_PKEndCall");
                 Assert.Equal("", rig.Text("textBox_Call"));
 
                 rig.Set("call=5551234");
-                rig.Call("timer_Call_Tick", rig.Main, EventArgs.Empty);
+                rig.Tick("timer_Call");
                 Assert.StartsWith("Call In Number:5551234", rig.Text("textBox_Call"));
                 rig.Type("textBox_Call", "");
-                rig.Click("button_PK2_Click");
-                rig.Call("timer_Call_Tick", rig.Main, EventArgs.Empty);
+                rig.Click("button_PK2");
+                rig.Tick("timer_Call");
                 Assert.Equal("2", rig.Text("textBox_Call"));
-                rig.Click("button_PKEndCall_Click");
+                rig.Click("button_PKEndCall");
                 Assert.Equal(0, Jalvatec.HSPA.EWF_HSPA_Call_Status());
             }
         }
@@ -384,20 +407,20 @@ namespace Tests
             using (Rig rig = new Rig())
             {
                 rig.Start();
-                rig.Click("button_site_survey_Click");
-                rig.Click("Button_FieldTry_Click");
+                rig.Click("button_site_survey");
+                rig.Click("Button_FieldTry");
                 DataGridView grid = rig.Field<DataGridView>("dataGridView1");
                 Assert.Equal(3, grid.RowCount);
                 Assert.Equal(new object[] { "Currently Used", "Example Mobile", "WCDMA" }, new[] { grid[0, 0].Value, grid[1, 0].Value, grid[2, 0].Value });
                 Assert.Equal(new object[] { "Available Also", "Sample Telecom", "GSM" }, new[] { grid[0, 1].Value, grid[1, 1].Value, grid[2, 1].Value });
 
-                rig.Click("button_Connect_Click");
-                rig.Call("ShowConnectionSpeed");
+                rig.Click("Button_Connect");
+                rig.Poll();
                 rig.Set("survey2=");
-                rig.Click("Button_FieldTry_Click");
+                rig.Click("Button_FieldTry");
                 Assert.True(rig.Field<Control>("panel_Field_Disconnect_Fixed").Visible);
                 Assert.Equal(3, grid.RowCount);
-                rig.Click("button_Fileld_disconnect_Click");
+                rig.Click("button_Fileld_disconnect");
                 Assert.Equal(2, grid.RowCount);
                 Assert.Equal("Disconnected !!", rig.Text("label_Connect_Time"));
             }

@@ -769,6 +769,8 @@ namespace Jalvatec
 
             label_Ftp_status.Text.Remove(0);
             label_Ftp_status.Text = "Downloading " + System.Convert.ToString(slSpeed) + " KB";
+            // A loop test's ftp_Screen_Off hides the label, so it is shown again.
+            label_Ftp_status.Visible = true;
 
 
         }

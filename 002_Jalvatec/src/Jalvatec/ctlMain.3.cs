@@ -589,8 +589,8 @@ namespace Jalvatec
             try
             {
                 // Send is synchronous and blocks for up to its default 5 second timeout per
-                // attempt. Only PingException is caught, so a null or empty name throws to the
-                // caller.
+                // attempt. Only PingException and SocketException (a name that does not resolve)
+                // are caught, so a null or empty name throws to the caller.
                 PingReply reply = pinger.Send(nameOrAddress);
                 pingable = reply.Status == IPStatus.Success;
             }
@@ -598,6 +598,9 @@ namespace Jalvatec
             catch (PingException)
             {
                 // Discard PingExceptions and return false;
+            }
+            catch (SocketException)
+            {
             }
 
             return pingable;

@@ -940,12 +940,14 @@ namespace Jalvatec
                 if (gCount > 30)
                 {
                     // No operator name but some signal means the SIM never registered, so the COM
-                    // port is reopened and init runs again. gCount is set back to 30 so the next
-                    // failed poll retries at once.
+                    // port is reopened and init runs again. gCount is cleared first, so the poll
+                    // that init_HSPAInfo ends with returns at once, then set back to 30 so the
+                    // next failed poll retries at once.
                     if (label_OperatorName.Text == "" && SignalQuality != 0)
                     {
                         label_Connect_Time.Text = "Get operators";
                         WriteModulePinLog(" Init SIM fail, retry...");
+                        gCount = 0;
                         try
                         {
                             HSPA.EWF_HSPA_CloseComPort();
