@@ -23,15 +23,27 @@ static int answered;        /* the ringing call was answered */
 static char hung_up[100];   /* the ring that Call_HangUp ended */
 static char entry[100];     /* dial-up entry made by CreateGPRSEntry */
 static int connected;
-static struct timespec since;
+static struct timespec since, sim_init;
 
+/* 5: no modem; 6: its COM port can't be opened; 1: no SIM in the holder that GPIO 8 picks. */
 int EWF_HSPA_Init(void)
 {
+    char holder[8];
     SAY("modem: init");
-    return hw_int("modem", 0) ? 0 : 5;
+    if (!hw_int("modem", 0))
+        return 5;
+    if (!hw_int("com_port", 1))
+        return 6;
+    snprintf(holder, sizeof holder, "sim%d", hw_int("gpio8", 1) ? 1 : 2);
+    return hw_int(holder, 1) ? 0 : 1;
 }
 
-int EWF_HSPA_InitSIM(void) { SAY("modem: init SIM"); return 0; }
+int EWF_HSPA_InitSIM(void)
+{
+    SAY("modem: init SIM");
+    clock_gettime(CLOCK_MONOTONIC, &sim_init);
+    return 0;
+}
 int EWF_HSPA_SetUSTSMode(int mode) { SAY("modem: USTS mode %d", mode); return 0; }
 void EWF_HSPA_SetDisplayCallInNumber(void) { SAY("modem: show calling number"); }
 int EWF_HSPA_CloseComPort(void) { SAY("modem: close COM port"); return 0; }
@@ -41,7 +53,7 @@ void EWF_HSPA_SetGPSMode(unsigned char connect_status, unsigned char gps_mode)
     SAY("modem: GPS mode %u, connect status %u", gps_mode, connect_status);
 }
 
-/* ---- PIN ---- */
+/* ---- PIN: a right PIN gives the 3 tries back; with none left the SIM wants its PUK ---- */
 
 static int right_pin(const unsigned char *p, const char *what)
 {
@@ -49,15 +61,25 @@ static int right_pin(const unsigned char *p, const char *what)
     bare_text(p, given);
     hw_get("pin", pin, sizeof pin);
     SAY("modem: %s with PIN \"%s\"", what, given);
-    if (strcmp(given, pin) == 0)
+    if (hw_int("pin_tries", 3) == 0)
+        return 0;
+    if (strcmp(given, pin) == 0) {
+        hw_set_int("pin_tries", 3);
         return 1;
-    if (hw_int("pin_tries", 0) > 0)
-        hw_set_int("pin_tries", hw_int("pin_tries", 0) - 1);
+    }
+    hw_set_int("pin_tries", hw_int("pin_tries", 3) - 1);
     return 0;
 }
 
+/* 0 ready, 1 PIN wanted, 2 PUK wanted, 5 busy for sim_busy seconds after the SIM's init. */
 unsigned short EWF_HSPA_GetPinStatus(void)
 {
+    struct timespec now;
+    clock_gettime(CLOCK_MONOTONIC, &now);
+    if (now.tv_sec - sim_init.tv_sec < hw_int("sim_busy", 0))
+        return 5;
+    if (hw_int("pin_tries", 3) == 0)
+        return 2;
     return hw_int("pin_lock", 0) && !unlocked ? 1 : 0;
 }
 
@@ -92,13 +114,11 @@ int EWF_HSPA_QueryPinStatus(void)
 
 int EWF_HSPA_ChangePinCode(const unsigned char *old, const unsigned char *new1, const unsigned char *new2)
 {
-    char o[100], a[100], b[100], pin[100];
-    bare_text(old, o);
+    char a[100], b[100];
     bare_text(new1, a);
     bare_text(new2, b);
-    hw_get("pin", pin, sizeof pin);
-    SAY("modem: change PIN \"%s\" to \"%s\" / \"%s\"", o, a, b);
-    if (strcmp(o, pin) != 0 || strcmp(a, b) != 0)
+    SAY("modem: change PIN to \"%s\" / \"%s\"", a, b);
+    if (strcmp(a, b) != 0 || !right_pin(old, "change PIN"))
         return 1;
     hw_set("pin", a);
     return 0;
@@ -106,7 +126,7 @@ int EWF_HSPA_ChangePinCode(const unsigned char *old, const unsigned char *new1, 
 
 void EWF_HSPA_GetPinRemaining(unsigned short *pin1, unsigned short *pin2, unsigned short *puk1, unsigned short *puk2)
 {
-    *pin1 = (unsigned short)hw_int("pin_tries", 0);
+    *pin1 = (unsigned short)hw_int("pin_tries", 3);
     *pin2 = 3;
     *puk1 = 10;
     *puk2 = 10;
@@ -213,11 +233,13 @@ static int ringing(char *number, int size)
     return strcmp(number, hung_up) != 0;
 }
 
+/* 1 ringing, 2 answered, 3 once when the other side ends an answered call. */
 int EWF_HSPA_Call_Status(void)
 {
     char n[100];
+    int was_answered = answered;
     if (!ringing(n, sizeof n))
-        return 0;
+        return was_answered ? 3 : 0;
     return answered ? 2 : 1;
 }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -46,6 +47,23 @@ namespace Tests
             answering.Interval = 100;
             answering.Tick += CloseDialogs;
             answering.Start();
+        }
+
+        /// <summary>
+        /// Runs Program.Main in a process of its own and gives the lines it wrote.
+        /// </summary>
+        public static string[] StartAlone(params string[] changes)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("mono", "Tests.exe " + string.Join(" ", changes));
+            start.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            start.UseShellExecute = false;
+            start.RedirectStandardOutput = true;
+            using (Process run = Process.Start(start))
+            {
+                string output = run.StandardOutput.ReadToEnd();
+                run.WaitForExit();
+                return output.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            }
         }
 
         public void Set(params string[] changes)
@@ -161,6 +179,7 @@ namespace Tests
                 if (text != null)
                 {
                     Messages.Add((string)text.GetValue(open));
+                    Console.WriteLine(Messages.Last());
                     open.DialogResult = DialogResult.OK;
                     open.Close();
                 }
@@ -190,6 +209,23 @@ namespace Tests
             HSPA.EWF_HSPA_DialUpDisconnect();
             Environment.SetEnvironmentVariable("HARDWARE_FILE", null);
             File.Delete(HardwareFile);
+        }
+    }
+
+    public static class Program
+    {
+        /// <summary>
+        /// Shows ctlMain on the hardware changes given, for the start-ups that end the program:
+        /// each message box's text goes to standard output, and "Started" when the start-up ends.
+        /// </summary>
+        [STAThread]
+        public static void Main(string[] changes)
+        {
+            using (Rig rig = new Rig(changes))
+            {
+                rig.Start();
+                Console.WriteLine("Started");
+            }
         }
     }
 }

@@ -69,6 +69,35 @@ namespace Tests
         }
 
         [Fact]
+        public void ModemInitFailuresEndTheStartOrOpenTheSimHolderPage()
+        {
+            Assert.Equal(new[] { "Can't found any HSPA device!!" }, Rig.StartAlone("modem=0"));
+            Assert.Equal(new[] { "Init HSPA Com fail!!" }, Rig.StartAlone("com_port=0"));
+            // No SIM in holder 1: a board that can't switch holders ends the program, one that can
+            // opens the SIM holder page.
+            Assert.Empty(Rig.StartAlone("sim1=0", "board=ARK-3500"));
+            using (Rig rig = new Rig("sim1=0", "board=ARK-2151V"))
+            {
+                rig.Start();
+                Assert.True(rig.Field<Control>("panel_Setting").Visible);
+                Assert.True(rig.Field<Control>("groupBox1_SIM").Visible);
+                Assert.False(rig.Field<Control>("panel_RSSI").Visible);
+                Assert.Equal("", rig.Text("label_OperatorName"));
+            }
+        }
+
+        [Fact]
+        public void BusySimIsAskedAgainAfterAWait()
+        {
+            Assert.Equal(new[] { "SIM Busy, Please restart this AP again!!" }, Rig.StartAlone("sim_busy=10"));
+            using (Rig rig = new Rig("sim_busy=2"))
+            {
+                rig.Start();
+                Assert.Equal("Example Mobile", rig.Text("label_OperatorName"));
+            }
+        }
+
+        [Fact]
         public void DroppedLinkIsRedialledAfterThirtyPolls()
         {
             using (Rig rig = new Rig())
@@ -321,9 +350,23 @@ namespace Tests
                 rig.Type("textBox_NewPinCode", "1111");
                 rig.Type("textBox_NewPinCodeAgain", "2222");
                 rig.Click("button_ApplyPingCode");
-                Assert.Equal(new[] { "unlock fail", "Error Format", "Change Code Fail" }, rig.Messages);
-                Assert.Equal("1", rig.Get("pin_lock"));
                 Assert.Equal("1234", rig.Get("pin"));
+
+                // The right PIN gives the tries back; once they run out no PIN is taken, and the
+                // next start-up meets a SIM that wants its PUK.
+                rig.Click("radioButton_unLockPinCode");
+                rig.Type("textBox_PinCode", "1234");
+                rig.Click("button_ApplyPingCode");
+                Assert.Equal("3", rig.Get("pin_tries"));
+                foreach (string pin in new[] { "9999", "9999", "9999", "1234" })
+                {
+                    rig.Click("radioButton_EnablePinCode");
+                    rig.Type("textBox_PinCode", pin);
+                    rig.Click("button_ApplyPingCode");
+                }
+                Assert.Equal(new[] { "unlock fail", "Error Format", "Change Code Fail", "UnLock Pin Success", "Lock fail", "Lock fail", "Lock fail", "Lock fail" }, rig.Messages);
+                Assert.Equal("0", rig.Get("pin_lock"));
+                Assert.Equal(new[] { "Don't support PIN2 Code & PUK code!!" }, Rig.StartAlone("pin_tries=0"));
 
                 KeyPressEventArgs letter = new KeyPressEventArgs('a'), digit = new KeyPressEventArgs('7');
                 rig.Raise("textBox_PinCode", "OnKeyPress", letter);
@@ -396,8 +439,15 @@ namespace Tests
                 rig.Click("button_PK2");
                 rig.Tick("timer_Call");
                 Assert.Equal("2", rig.Text("textBox_Call"));
-                rig.Click("button_PKEndCall");
-                Assert.Equal(0, Jalvatec.HSPA.EWF_HSPA_Call_Status());
+
+                // The call is answered, then ended by the other side.
+                rig.Click("button_PK_Call");
+                rig.Tick("timer_Call");
+                Assert.Equal("Connected", rig.Text("textBox_Call"));
+                rig.Set("call=");
+                rig.Tick("timer_Call");
+                Assert.Equal("", rig.Text("textBox_Call"));
+                Assert.Equal(0, rig.Field<int>("oldStatus"));
             }
         }
 
