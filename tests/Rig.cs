@@ -166,6 +166,14 @@ namespace Tests
             Field<Control>(control).Text = text;
         }
 
+        /// <summary>
+        /// Today's module log, which WriteModulePinLog appends to.
+        /// </summary>
+        public string ModuleLog
+        {
+            get { return Field<string>("ModuleLogPath") + "_" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt"; }
+        }
+
         public string Setting(string file, string section, string key)
         {
             return new Ini.IniFile(Path.Combine(Folder, file)).IniReadValue(section, key);

@@ -126,7 +126,7 @@ namespace Tests
             {
                 rig.Start();
                 Assert.Equal("", rig.Text("label_OperatorName"));
-                string log = rig.Field<string>("ModuleLogPath") + "_" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt";
+                string log = rig.ModuleLog;
                 Func<int> retries = () => File.Exists(log) ? Regex.Matches(File.ReadAllText(log), " Init SIM fail, retry...").Count : 0;
                 // The poll at start counted as the first.
                 for (int poll = 0; poll < 29; poll++)
@@ -153,7 +153,7 @@ namespace Tests
             {
                 rig.Start();
                 rig.Field<CheckBox>("checkBox_Log").Checked = true;
-                string log = rig.Field<string>("ModuleLogPath") + "_" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt";
+                string log = rig.ModuleLog;
                 for (int tick = 0; tick < 3; tick++)
                     rig.Tick("timer1");
                 Assert.False(File.Exists(log));
@@ -267,7 +267,7 @@ namespace Tests
                 rig.Type("textBox_ServerIP", "127.0.0.1");
                 rig.Field<CheckBox>("checkBox_ServerIP").Checked = true;
                 rig.Tick("timer_PinTest");
-                string log = rig.Field<string>("ModuleLogPath") + "_" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt";
+                string log = rig.ModuleLog;
                 Assert.EndsWith(" PING Server IP 127.0.0.1 Normal", File.ReadAllText(log));
             }
         }
@@ -279,7 +279,7 @@ namespace Tests
             {
                 rig.Start();
                 rig.Field<CheckBox>("checkBox_ServerIP").Checked = true;
-                string log = rig.Field<string>("ModuleLogPath") + "_" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt";
+                string log = rig.ModuleLog;
                 // A name that does not resolve, and an address of the reserved block, which no
                 // ping reaches.
                 foreach (string server in new[] { "nohost.invalid", "240.0.0.1" })
