@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
@@ -52,10 +53,16 @@ namespace Tests
                     rig.Type("textBox_UserID", "user");
                     rig.Type("textBox_UserPWD", "pass");
                     rig.Type("textBox_Loop", "2");
+                    List<string> status = new List<string>();
+                    rig.Field<Control>("label_Ftp_status").TextChanged += (sender, e) => status.Add(rig.Text("label_Ftp_status").Trim());
                     rig.Click("button_ftp_starttest");
 
                     Assert.Empty(rig.Messages);
-                    Assert.Equal(new FileInfo(Path.Combine(Rig.Folder, "upload.txt")).Length, new FileInfo(Path.Combine(root, "upload.txt")).Length);
+                    long size = new FileInfo(Path.Combine(Rig.Folder, "upload.txt")).Length;
+                    Assert.Equal(size, new FileInfo(Path.Combine(root, "upload.txt")).Length);
+                    // Every byte sent and received is counted, the first chunk too.
+                    Assert.Equal("Uploading " + size / 1000 + " KB", status.FindLast(s => s.StartsWith("Uploading")));
+                    Assert.Equal("Downloading " + size / 1000 + " KB", status.FindLast(s => s.StartsWith("Downloading")));
                     string[] log = File.ReadAllLines(Path.Combine(Rig.Folder, "Log.txt"));
                     Assert.Equal(2, log.Length);
                     Assert.All(log, line => Assert.Matches(@"  Loop =2 DL Speed= \d+KB/S, UpLoad Speed = \d+KB/S$", line));
@@ -82,9 +89,16 @@ namespace Tests
                 rig.Type("textBox_SrvIP", "127.0.0.1:1");
                 rig.Type("textBox_Loop", "10");
                 rig.Click("button_ftp_starttest");
-                Assert.Equal(new[] { "Please give the ftp server name.", "Please enter value between 1~9" }, rig.Messages);
+                rig.Type("textBox_Loop", "");
+                rig.Click("button_ftp_starttest");
+                Assert.Equal(new[] { "Please give the ftp server name.", "Please enter value between 1~9", "Please enter value between 1~9" }, rig.Messages);
                 Assert.Equal("1", rig.Text("textBox_Loop"));
                 Assert.False(File.Exists(Path.Combine(Rig.Folder, "Log.txt")));
+
+                // A server name that makes no URI fails the transfers with their messages.
+                rig.Type("textBox_SrvIP", "a b");
+                rig.Click("button_ftp_starttest");
+                Assert.Equal(2, rig.Messages.FindAll(m => m.StartsWith("Invalid URI")).Count);
             }
         }
     }

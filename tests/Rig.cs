@@ -101,9 +101,9 @@ namespace Tests
             return Main;
         }
 
-        public void Until(Func<bool> done)
+        public void Until(Func<bool> done, int seconds = 10)
         {
-            DateTime end = DateTime.Now.AddSeconds(10);
+            DateTime end = DateTime.Now.AddSeconds(seconds);
             while (!done() && DateTime.Now < end)
                 Application.DoEvents();
         }

@@ -7,7 +7,6 @@ namespace Tests
     public class XmlHelperTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "XmlHelperTests_" + Guid.NewGuid().ToString("N"));
-        private readonly bool hadWorkingConfig = File.Exists("config.xml");
 
         public XmlHelperTests()
         {
@@ -17,8 +16,6 @@ namespace Tests
         public void Dispose()
         {
             Directory.Delete(dir, true);
-            // AppConfigXML's base constructor creates config.xml in the working directory.
-            if (!hadWorkingConfig) File.Delete("config.xml");
         }
 
         [Fact]

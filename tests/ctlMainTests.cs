@@ -268,6 +268,7 @@ namespace Tests
                 rig.Field<CheckBox>("checkBox_ServerIP").Checked = true;
                 rig.Tick("timer_PinTest");
                 string log = rig.ModuleLog;
+                rig.Until(() => File.Exists(log));
                 Assert.EndsWith(" PING Server IP 127.0.0.1 Normal", File.ReadAllText(log));
             }
         }
@@ -288,7 +289,12 @@ namespace Tests
                     rig.Poll();
                     Assert.Matches(new Regex(@"^00 : 00 : 0\d$"), rig.Text("label_Connect_Time"));
                     rig.Type("textBox_ServerIP", server);
+                    // The pings run on a worker thread: the window answers while they wait.
+                    DateTime tick = DateTime.Now;
                     rig.Tick("timer_PinTest");
+                    Assert.InRange((DateTime.Now - tick).TotalSeconds, 0, 1);
+                    // A slow wait: under Mono each garbage collection starts a ping's timeout anew.
+                    rig.Until(() => { System.Threading.Thread.Sleep(100); return File.Exists(log) && File.ReadAllText(log).EndsWith(server + " Fail"); }, 60);
                     Assert.EndsWith(" PING Server IP " + server + " Fail", File.ReadAllText(log));
                     Assert.Equal("", rig.Text("label_OperatorName"));
                     Assert.Equal("Disconnected !!", rig.Text("label_Connect_Time"));
@@ -368,11 +374,13 @@ namespace Tests
                 Assert.Equal("0", rig.Get("pin_lock"));
                 Assert.Equal(new[] { "Don't support PIN2 Code & PUK code!!" }, Rig.StartAlone("pin_tries=0"));
 
-                KeyPressEventArgs letter = new KeyPressEventArgs('a'), digit = new KeyPressEventArgs('7');
+                KeyPressEventArgs letter = new KeyPressEventArgs('a'), digit = new KeyPressEventArgs('7'), backspace = new KeyPressEventArgs('\b');
                 rig.Raise("textBox_PinCode", "OnKeyPress", letter);
                 rig.Raise("textBox_PinCode", "OnKeyPress", digit);
+                rig.Raise("textBox_PinCode", "OnKeyPress", backspace);
                 Assert.True(letter.Handled);
                 Assert.False(digit.Handled);
+                Assert.False(backspace.Handled);
             }
         }
 

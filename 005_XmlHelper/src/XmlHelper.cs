@@ -27,6 +27,14 @@ namespace XmlHelper
             CreateXMLFile();
 
         }
+        /// <summary>
+        /// For a derived class that writes a file of its own layout: no file is created here.
+        /// </summary>
+        protected XmlHelper(bool createFile)
+        {
+            if (createFile)
+                CreateXMLFile();
+        }
         private void CreateXMLFile()
         {
             // An existing file is left as is and is not checked against this layout.
@@ -72,9 +80,12 @@ namespace XmlHelper
             doc.Load(xmlfile);
             XmlNode root = doc.SelectSingleNode(string.Format("{0}/{1}", RootNode, node));
             // This searches the whole document for the first element with this tag and name. Only
-            // the element's parent under the section is detached. The value is placed inside
-            // single quotes in the query.
-            XmlNode delNode = doc.SelectSingleNode(string.Format("descendant::{0}[@name='{1}']", node, element));
+            // the element's parent under the section is detached. The name is compared outside the
+            // query, so any name that Add stored can be removed.
+            XmlNode delNode = null;
+            foreach (XmlElement xe in doc.SelectNodes(string.Format("descendant::{0}[@name]", node)))
+                if (delNode == null && xe.GetAttribute("name") == element)
+                    delNode = xe;
             if (delNode != null)
             {
                 root.RemoveChild(delNode);
@@ -131,11 +142,11 @@ namespace XmlHelper
     public class AppConfigXML : XmlHelper
     {        public string xmlfile = "ess.exe.config.xml";
 
-        public AppConfigXML()
+        public AppConfigXML() : base(false)
         {
             CreateXMLFile();
         }
-        public AppConfigXML(string myxml)
+        public AppConfigXML(string myxml) : base(false)
         {
             if (myxml != null)
             {

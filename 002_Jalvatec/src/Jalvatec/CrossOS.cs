@@ -21,9 +21,8 @@ namespace Jalvatec
         public static bool IsWindows7()
         {
             OperatingSystem os = Environment.OSVersion;
-            // new Version(6, 0) has an undefined build part, so a reported 6.0.6002 already
-            // compares greater and returns true.
-            if (os.Platform == PlatformID.Win32NT && os.Version > new Version(6, 0))
+            // Windows 7 reports 6.1; Vista reports 6.0 with a build number, which is below 6.1.
+            if (os.Platform == PlatformID.Win32NT && os.Version >= new Version(6, 1))
             {
                 return true;
             }

@@ -531,6 +531,7 @@ namespace Jalvatec
                             }
                             catch (Exception exc)
                             {
+                                MessageBox.Show("unlock fail");
                                 Console.WriteLine(exc.Message.ToString());
                             }
                             // Returning here skips the panel hide at the end. The panel is already
@@ -563,6 +564,7 @@ namespace Jalvatec
                                 }
                                 catch (Exception exc)
                                 {
+                                    MessageBox.Show("Lock fail");
                                     Console.WriteLine(exc.Message.ToString());
                                 }
 
@@ -649,17 +651,6 @@ namespace Jalvatec
             else
                 sUploadFile = "ftp://" + strSrvIP + @"/" + strSrvPath + "/upload.txt";
 
-            http = (FtpWebRequest)FtpWebRequest.Create(new Uri(sUploadFile));
-            http.Credentials = new NetworkCredential(strUserID, strUserPWD);
-            // KeepAlive is false, so each upload opens its own control connection and each loop
-            // pass is timed from a fresh connect.
-            http.KeepAlive = false;
-            http.Method = WebRequestMethods.Ftp.UploadFile;
-            http.UseBinary = true;
-            // ContentLength comes from the local file sUpLoadFile, so the request announces
-            // exactly the number of bytes the loop below sends.
-            http.ContentLength = fileRequest.Length;
-
             int buffLength = 2048;
             byte[] buff = new byte[buffLength];
             int contentLen;
@@ -668,13 +659,24 @@ namespace Jalvatec
 
             try
             {
+                http = (FtpWebRequest)FtpWebRequest.Create(new Uri(sUploadFile));
+                http.Credentials = new NetworkCredential(strUserID, strUserPWD);
+                // KeepAlive is false, so each upload opens its own control connection and each loop
+                // pass is timed from a fresh connect.
+                http.KeepAlive = false;
+                http.Method = WebRequestMethods.Ftp.UploadFile;
+                http.UseBinary = true;
+                // ContentLength comes from the local file sUpLoadFile, so the request announces
+                // exactly the number of bytes the loop below sends.
+                http.ContentLength = fileRequest.Length;
+
                 Stream strm = http.GetRequestStream();
                 contentLen = fs.Read(buff, 0, buffLength);
                 while (contentLen != 0)
                 {
                     strm.Write(buff, 0, contentLen);
-                    contentLen = fs.Read(buff, 0, buffLength);
                     totalByte = totalByte + contentLen;
+                    contentLen = fs.Read(buff, 0, buffLength);
                     label_Ftp_status.Text = "Uploading " + System.Convert.ToString(totalByte / 1000) + " KB                  ";
                     label_Ftp_status.Enabled = true;
                     label_Ftp_status.Refresh();
@@ -688,6 +690,10 @@ namespace Jalvatec
                 gStop = true;
                 MessageBox.Show(a.Message, "Upload Error");
             }
+            finally
+            {
+                fs.Close();
+            }
             return totalByte;
         }
 
@@ -698,12 +704,13 @@ namespace Jalvatec
             string strUserPWD = textBox_UserPWD.Text;
             string strSrvPath = textBox_SRVPath.Text;
             int totalByte = 0;
+            System.IO.FileStream fileSave = null;
             try
             {
                 FtpWebRequest http;
                 // FileMode.Create truncates any earlier copy, so each pass writes the downloaded
                 // file from the start.
-                System.IO.FileStream fileSave = new System.IO.FileStream(sDownLoadFile, System.IO.FileMode.Create);
+                fileSave = new System.IO.FileStream(sDownLoadFile, System.IO.FileMode.Create);
                 string sDownloadFile;
 
                 // This URL is built the same way as the upload URL, so both tests always point at
@@ -731,8 +738,8 @@ namespace Jalvatec
                 while (ret > 0)
                 {
                     fileSave.Write(buffer, 0, ret);
-                    ret = strm.Read(buffer, 0, bufferSize);
                     totalByte = totalByte + ret;
+                    ret = strm.Read(buffer, 0, bufferSize);
                     label_Ftp_status.Text = "";
                     label_Ftp_status.Refresh();
                     label_Ftp_status.Text = "Downloading " + System.Convert.ToString(totalByte / 1000) + " KB                  ";
@@ -748,6 +755,11 @@ namespace Jalvatec
                 gStop = true;
                 MessageBox.Show(a.Message);
 
+            }
+            finally
+            {
+                if (fileSave != null)
+                    fileSave.Close();
             }
             return totalByte;
         }
@@ -958,7 +970,8 @@ namespace Jalvatec
             int a;
             // Only 1 to 9 passes are allowed. Anything else resets the box to 1 and cancels the
             // run.
-            a = System.Convert.ToInt32(textBox_Loop.Text.ToString());
+            // Digits alone pass, as ftp_testing parses the box again; anything else gives 0.
+            int.TryParse(textBox_Loop.Text, System.Globalization.NumberStyles.None, null, out a);
             if (a <= 0 || a > 9)
             {
                 textBox_Loop.Text = "1";
@@ -1053,7 +1066,9 @@ namespace Jalvatec
                 }
                 catch (Exception exc)
                 {
+                    // The row is left empty rather than filled with the previous operator.
                     Console.WriteLine(exc.Message.ToString());
+                    continue;
                 }
 
                 ShowFieldData(count);

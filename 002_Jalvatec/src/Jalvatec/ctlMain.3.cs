@@ -237,8 +237,8 @@ namespace Jalvatec
         private void textBox_PinCode_KeyPress(object sender, KeyPressEventArgs e)
         {
             int code = 0;
-            //e.Handled = true only when a non-digit char is pressed
-            e.Handled  = !int.TryParse(e.KeyChar.ToString(), out code);
+            //e.Handled = true only when a non-digit char other than Backspace is pressed
+            e.Handled  = e.KeyChar != '\b' && !int.TryParse(e.KeyChar.ToString(), out code);
         }
 
 
@@ -602,6 +602,7 @@ namespace Jalvatec
             catch (SocketException)
             {
             }
+            pinger.Dispose();
 
             return pingable;
         }
@@ -609,42 +610,53 @@ namespace Jalvatec
 
         private void timer_PinTest_Tick(object sender, EventArgs e)
         {
-            try
+            // The pings block for seconds each, so they run on a worker thread; the log and the
+            // disconnect are handed back to this control's thread by Invoke.
+            string server = textBox_ServerIP.Text;
+            System.Threading.ThreadPool.QueueUserWorkItem(delegate
             {
-                if (gPingServer == true)
+                try
                 {
-                    if (!PingHost(textBox_ServerIP.Text))
+                    if (gPingServer == true)
                     {
-                        // This sends up to three pings in all, and a success on the second skips
-                        // the third. The failure is logged only when all three fail.
-                        if (!PingHost(textBox_ServerIP.Text) && !PingHost(textBox_ServerIP.Text))
+                        if (!PingHost(server))
                         {
-
-                            WriteModulePinLog(" PING Server IP " + textBox_ServerIP.Text + " Fail");
-                            // The link is dropped only if the server is unreachable and the signal
-                            // also reads 99 or 0. A failed ping with a usable signal is only
-                            // logged.
-                            if (SignalQuality == 99 || SignalQuality == 0)
+                            // This sends up to three pings in all, and a success on the second
+                            // skips the third. The failure is logged only when all three fail.
+                            if (!PingHost(server) && !PingHost(server))
                             {
-                                label_OperatorName.Text = "";
+                                Invoke((MethodInvoker)delegate
+                                {
+                                    WriteModulePinLog(" PING Server IP " + server + " Fail");
+                                    // The link is dropped only if the server is unreachable and the
+                                    // signal also reads 99 or 0. A failed ping with a usable signal
+                                    // is only logged.
+                                    if (SignalQuality == 99 || SignalQuality == 0)
+                                    {
+                                        label_OperatorName.Text = "";
 
-                                DialUpDisConnection();
+                                        DialUpDisConnection();
+                                    }
+                                });
                             }
                         }
-                    }
-                    else
-                    {
+                        else
+                        {
 
-                        WriteModulePinLog(" PING Server IP " + textBox_ServerIP.Text + " Normal");
+                            Invoke((MethodInvoker)delegate
+                            {
+                                WriteModulePinLog(" PING Server IP " + server + " Normal");
+                            });
+                        }
                     }
                 }
-            }
-            catch (Exception)
-            {
-                // Every exception, including log-file errors from WriteModulePinLog, is swallowed
-                // so the timer keeps ticking.
-                ;
-            }
+                catch (Exception)
+                {
+                    // Every exception, including log-file errors from WriteModulePinLog, which
+                    // Invoke passes back, is swallowed so the timer keeps ticking.
+                    ;
+                }
+            });
         }
 
         private void textBox_ServerIP_Leave(object sender, EventArgs e)
