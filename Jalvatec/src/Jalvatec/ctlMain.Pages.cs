@@ -228,7 +228,7 @@ namespace Jalvatec
                     {
                         fixed (Byte* p = arr)
                         {
-                            HSPA.EWF_HSPA_SetAPN((byte*)p);
+                            HSPA.EWF_HSPA_SetAPN(p);
                         }
                         // The setting is saved only after SetAPN returns without throwing, so a
                         // failed modem write never reaches the saved defaults.
@@ -505,7 +505,7 @@ namespace Jalvatec
                             {
                                 fixed (Byte* p = arr)
                                 {
-                                    HSPA.EWF_HSPA_DisablePin((byte*)p);
+                                    HSPA.EWF_HSPA_DisablePin(p);
                                 }
 
                                 // Success is judged by asking the modem for the PIN status after
@@ -547,7 +547,7 @@ namespace Jalvatec
                                 {
                                     fixed (Byte* p = arr)
                                     {
-                                        HSPA.EWF_HSPA_EnablePin((byte*)p);
+                                        HSPA.EWF_HSPA_EnablePin(p);
                                     }
 
                                     // After enabling, the PIN status must read true for the lock
@@ -597,7 +597,7 @@ namespace Jalvatec
                             {
                                 fixed (Byte* p = arr)
                                 {
-                                    if (HSPA.EWF_HSPA_ChangePinCode((byte*)p, (byte*)q, (byte*)w) != 0)
+                                    if (HSPA.EWF_HSPA_ChangePinCode(p, q, w) != 0)
                                     {
                                         MessageBox.Show("Change Code Fail");
                                     }
@@ -1134,7 +1134,7 @@ namespace Jalvatec
                         {
                             try
                             {
-                                HSPA.EWF_HSPA_GetCallInNumber((byte*)p, size);
+                                HSPA.EWF_HSPA_GetCallInNumber(p, size);
                             }
                             catch (Exception exc)
                             {
@@ -1188,7 +1188,7 @@ namespace Jalvatec
                 {
                     try
                     {
-                        HSPA.EWF_HSPA_Call((byte*)p, arr.Length);
+                        HSPA.EWF_HSPA_Call(p, arr.Length);
                     }
                     catch (Exception exc)
                     {
@@ -1234,7 +1234,7 @@ namespace Jalvatec
                         if (textBox_Call.Text.Contains("---Calling"))
                         {
 
-                            HSPA.EWF_HSPA_CallExtension((byte*)p, arr.Length);
+                            HSPA.EWF_HSPA_CallExtension(p, arr.Length);
                         }
                     }
                     catch (Exception exc)
@@ -1263,7 +1263,7 @@ namespace Jalvatec
                         if (textBox_Call.Text.Contains("---Calling"))
                         {
 
-                            HSPA.EWF_HSPA_CallExtension((byte*)p, arr.Length);
+                            HSPA.EWF_HSPA_CallExtension(p, arr.Length);
                         }
                     }
                     catch (Exception exc)
@@ -1292,7 +1292,7 @@ namespace Jalvatec
                         if (textBox_Call.Text.Contains("---Calling"))
                         {
 
-                            HSPA.EWF_HSPA_CallExtension((byte*)p, arr.Length);
+                            HSPA.EWF_HSPA_CallExtension(p, arr.Length);
                         }
                     }
                     catch (Exception exc)
@@ -1318,7 +1318,7 @@ namespace Jalvatec
                         if (textBox_Call.Text.Contains("---Calling"))
                         {
 
-                            HSPA.EWF_HSPA_CallExtension((byte*)p, arr.Length);
+                            HSPA.EWF_HSPA_CallExtension(p, arr.Length);
                         }
                     }
                     catch (Exception exc)
