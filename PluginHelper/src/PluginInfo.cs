@@ -106,17 +106,15 @@ namespace PluginHelper
         /// <param name="PluginPath">插件包根路径，它包含了config.xml</param>
         public PluginInfo(string PluginPath)
         {
-            string path = PluginPath;
-
             //Build default directories
-            if (!Directory.Exists(path))
+            if (!Directory.Exists(PluginPath))
             {
-                Directory.CreateDirectory(path);
+                Directory.CreateDirectory(PluginPath);
             }
 
             // The folder must exist before the helper is created, because the helper is given a
             // config.xml path inside it.
-            xd = new XmlDll(path);
+            xd = new XmlDll(PluginPath);
 
             //Fill missing tags of InfoMembers[]
             foreach (string mem in InfoMembers)

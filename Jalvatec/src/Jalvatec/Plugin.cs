@@ -90,7 +90,6 @@ namespace Jalvatec
 
         private void ReadParameter()
         {
-            string folder = PluginPath;
             if (pid == null)
                 return;
 
@@ -100,7 +99,7 @@ namespace Jalvatec
             {
                 // If GetString returns null, Path.Combine throws, the catch runs, and the icon
                 // ends up null rather than keeping its default.
-                byte[] categoryIconBytes = File.ReadAllBytes(Path.Combine(folder, pid.GetString("CategoryIcon")));
+                byte[] categoryIconBytes = File.ReadAllBytes(Path.Combine(PluginPath, pid.GetString("CategoryIcon")));
                 myCategoryIcon = new Bitmap(new MemoryStream(categoryIconBytes));
             }
             catch
@@ -110,7 +109,7 @@ namespace Jalvatec
             mySubCategory = pid.GetString("SubCategory");
             try
             {
-                byte[] subCategoryIconBytes = File.ReadAllBytes(Path.Combine(folder, pid.GetString("SubCategoryIcon")));
+                byte[] subCategoryIconBytes = File.ReadAllBytes(Path.Combine(PluginPath, pid.GetString("SubCategoryIcon")));
                 mySubCategoryIcon = new Bitmap(new MemoryStream(subCategoryIconBytes));
             }
             catch
@@ -123,7 +122,7 @@ namespace Jalvatec
             myInterfaceVersion = pid.GetString("InterfaceVersion");
             try
             {
-                byte[] itemIconBytes = File.ReadAllBytes(Path.Combine(folder, pid.GetString("PluginIcon")));
+                byte[] itemIconBytes = File.ReadAllBytes(Path.Combine(PluginPath, pid.GetString("PluginIcon")));
                 myItemIcon = new Bitmap(new MemoryStream(itemIconBytes));
             }
             catch

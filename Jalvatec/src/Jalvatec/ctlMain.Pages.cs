@@ -726,10 +726,6 @@ namespace Jalvatec
                 FtpWebResponse resp = (FtpWebResponse)http.GetResponse();
                 Stream strm = resp.GetResponseStream();
 
-                // retSize is read from the response but nothing below uses it. The byte count
-                // comes only from the read loop.
-                long retSize = resp.ContentLength;
-
                 int bufferSize = 2048;
                 byte[] buffer = new byte[bufferSize];
 
@@ -768,8 +764,7 @@ namespace Jalvatec
         {
             int byteFiles;
             long timeSpan1, timeSpan2, slSpeed;
-            DateTime now = System.DateTime.Now;
-            timeSpan1 = now.Ticks;
+            timeSpan1 = System.DateTime.Now.Ticks;
 
             byteFiles = ftp_Download_Test();
             // Ticks are 100 ns units, so dividing by 10000 gives milliseconds. Bytes per
@@ -892,8 +887,7 @@ namespace Jalvatec
                 }
                 label_Ftp_status.Text.Remove(0);
                 label_Ftp_status.Text = "Connectting";
-                DateTime now = System.DateTime.Now;
-                timeSpan1 = now.Ticks;
+                timeSpan1 = System.DateTime.Now.Ticks;
 
                 figures = ftp_Upload_Test();
 
@@ -905,13 +899,11 @@ namespace Jalvatec
 
 
                 //download
-                DateTime now2 = System.DateTime.Now;
-                timeSpan1 = now2.Ticks;
+                timeSpan1 = System.DateTime.Now.Ticks;
 
                 figures = ftp_Download_Test();
 
-                DateTime now3 = System.DateTime.Now;
-                timeSpan2 = now3.Ticks - timeSpan1;
+                timeSpan2 = System.DateTime.Now.Ticks - timeSpan1;
                 timeSpan2 = timeSpan2 / 10000;
                 downloadSpeed = figures / timeSpan2;
 
@@ -1129,12 +1121,11 @@ namespace Jalvatec
                     {
                         // The caller number is read into a fixed 16-byte buffer. A first byte of 0
                         // means no number was reported, so only "Ring...." is shown.
-                        Int32 size = arr.Length;
                         fixed (Byte* p = arr)
                         {
                             try
                             {
-                                HSPA.EWF_HSPA_GetCallInNumber(p, size);
+                                HSPA.EWF_HSPA_GetCallInNumber(p, arr.Length);
                             }
                             catch (Exception exc)
                             {
@@ -1145,10 +1136,7 @@ namespace Jalvatec
                         if (arr[0] == 0)
                             textBox_Call.Text = "Ring....";
                         else
-                        {
-                            String aaa = ACE.GetString(arr);
-                            textBox_Call.Text = "Call In Number:" + aaa;
-                        }
+                            textBox_Call.Text = "Call In Number:" + ACE.GetString(arr);
 
                     }
                     else

@@ -208,10 +208,8 @@ namespace Jalvatec
         /// </summary>
         private void HideESSForm()
         {
-            int handle;
             Process[] MyApp = Process.GetProcessesByName("ESS");
-            handle = MyApp[0].MainWindowHandle.ToInt32();
-            ctlMain.ShowWindow(handle, 0);
+            ctlMain.ShowWindow(MyApp[0].MainWindowHandle.ToInt32(), 0);
 
         }
         
