@@ -313,7 +313,7 @@ namespace Tests
                 rig.Click("radioButton_EnablePinCode");
                 Assert.Equal("PinCode(3) :", rig.Text("label4"));
                 rig.Type("textBox_PinCode", "1234");
-                rig.Click("button_ApplyPingCode");
+                rig.Click("button_ApplyPinCode");
                 Assert.Equal("1", rig.Get("pin_lock"));
                 Assert.True(rig.Field<Control>("radioButton_unLockPinCode").Visible);
 
@@ -321,12 +321,12 @@ namespace Tests
                 rig.Type("textBox_PinCode", "1234");
                 rig.Type("textBox_NewPinCode", "4321");
                 rig.Type("textBox_NewPinCodeAgain", "4321");
-                rig.Click("button_ApplyPingCode");
+                rig.Click("button_ApplyPinCode");
                 Assert.Equal("4321", rig.Get("pin"));
 
                 rig.Click("radioButton_unLockPinCode");
                 rig.Type("textBox_PinCode", "4321");
-                rig.Click("button_ApplyPingCode");
+                rig.Click("button_ApplyPinCode");
                 Assert.Equal("0", rig.Get("pin_lock"));
                 Assert.Equal(new[] { "Lock Pin Success", "Change Code Success", "UnLock Pin Success" }, rig.Messages);
             }
@@ -342,33 +342,33 @@ namespace Tests
                 rig.Click("button_pincode");
                 rig.Click("radioButton_EnablePinCode");
                 rig.Type("textBox_PinCode", "1234");
-                rig.Click("button_ApplyPingCode");
+                rig.Click("button_ApplyPinCode");
                 rig.Messages.Clear();
                 rig.Click("radioButton_unLockPinCode");
                 rig.Type("textBox_PinCode", "9999");
-                rig.Click("button_ApplyPingCode");
+                rig.Click("button_ApplyPinCode");
                 Assert.Equal("PinCode(2) ;", rig.Text("label4"));
                 rig.Click("radioButton_unLockPinCode");
                 rig.Type("textBox_PinCode", "123");
-                rig.Click("button_ApplyPingCode");
+                rig.Click("button_ApplyPinCode");
                 rig.Click("radioButton_ChangePinCode");
                 rig.Type("textBox_PinCode", "1234");
                 rig.Type("textBox_NewPinCode", "1111");
                 rig.Type("textBox_NewPinCodeAgain", "2222");
-                rig.Click("button_ApplyPingCode");
+                rig.Click("button_ApplyPinCode");
                 Assert.Equal("1234", rig.Get("pin"));
 
                 // The right PIN gives the tries back; once they run out no PIN is taken, and the
                 // next start-up meets a SIM that wants its PUK.
                 rig.Click("radioButton_unLockPinCode");
                 rig.Type("textBox_PinCode", "1234");
-                rig.Click("button_ApplyPingCode");
+                rig.Click("button_ApplyPinCode");
                 Assert.Equal("3", rig.Get("pin_tries"));
                 foreach (string pin in new[] { "9999", "9999", "9999", "1234" })
                 {
                     rig.Click("radioButton_EnablePinCode");
                     rig.Type("textBox_PinCode", pin);
-                    rig.Click("button_ApplyPingCode");
+                    rig.Click("button_ApplyPinCode");
                 }
                 Assert.Equal(new[] { "unlock fail", "Error Format", "Change Code Fail", "UnLock Pin Success", "Lock fail", "Lock fail", "Lock fail", "Lock fail" }, rig.Messages);
                 Assert.Equal("0", rig.Get("pin_lock"));

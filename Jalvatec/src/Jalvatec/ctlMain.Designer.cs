@@ -49,7 +49,7 @@ namespace Jalvatec
         private System.Windows.Forms.TextBox textBox_NewPinCode;
         private System.Windows.Forms.Label Label_NewPinCodeAgain;
         private System.Windows.Forms.TextBox textBox_NewPinCodeAgain;
-        private System.Windows.Forms.Button button_ApplyPingCode;
+        private System.Windows.Forms.Button button_ApplyPinCode;
         private System.Windows.Forms.Button button_pincode_cancel;
         private System.Windows.Forms.Panel panel_NewAPN;
         private System.Windows.Forms.Label label_Caption_NewAPN;
@@ -241,7 +241,7 @@ namespace Jalvatec
             this.textBox_NewPinCode = new System.Windows.Forms.TextBox();
             this.Label_NewPinCodeAgain = new System.Windows.Forms.Label();
             this.textBox_NewPinCodeAgain = new System.Windows.Forms.TextBox();
-            this.button_ApplyPingCode = new System.Windows.Forms.Button();
+            this.button_ApplyPinCode = new System.Windows.Forms.Button();
             this.button_pincode_cancel = new System.Windows.Forms.Button();
             this.panel_NewAPN = new System.Windows.Forms.Panel();
             this.label_Caption_NewAPN = new System.Windows.Forms.Label();
@@ -758,7 +758,7 @@ namespace Jalvatec
             this.panel_Lock_Pin.Controls.Add(this.textBox_NewPinCode);
             this.panel_Lock_Pin.Controls.Add(this.Label_NewPinCodeAgain);
             this.panel_Lock_Pin.Controls.Add(this.textBox_NewPinCodeAgain);
-            this.panel_Lock_Pin.Controls.Add(this.button_ApplyPingCode);
+            this.panel_Lock_Pin.Controls.Add(this.button_ApplyPinCode);
             this.panel_Lock_Pin.Controls.Add(this.button_pincode_cancel);
             this.panel_Lock_Pin.BackColor = System.Drawing.SystemColors.ControlLight;
             this.panel_Lock_Pin.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
@@ -812,13 +812,13 @@ namespace Jalvatec
             this.textBox_NewPinCodeAgain.Size = new System.Drawing.Size(120, 20);
             this.textBox_NewPinCodeAgain.TabIndex = 6;
             this.textBox_NewPinCodeAgain.Visible = false;
-            this.button_ApplyPingCode.Location = new System.Drawing.Point(40, 200);
-            this.button_ApplyPingCode.Name = "button_ApplyPingCode";
-            this.button_ApplyPingCode.Size = new System.Drawing.Size(120, 35);
-            this.button_ApplyPingCode.TabIndex = 7;
-            this.button_ApplyPingCode.Text = "OK";
-            this.button_ApplyPingCode.UseVisualStyleBackColor = true;
-            this.button_ApplyPingCode.Click += new System.EventHandler(this.button_ApplyPingCode_Click);
+            this.button_ApplyPinCode.Location = new System.Drawing.Point(40, 200);
+            this.button_ApplyPinCode.Name = "button_ApplyPinCode";
+            this.button_ApplyPinCode.Size = new System.Drawing.Size(120, 35);
+            this.button_ApplyPinCode.TabIndex = 7;
+            this.button_ApplyPinCode.Text = "OK";
+            this.button_ApplyPinCode.UseVisualStyleBackColor = true;
+            this.button_ApplyPinCode.Click += new System.EventHandler(this.button_ApplyPinCode_Click);
             this.button_pincode_cancel.Location = new System.Drawing.Point(190, 200);
             this.button_pincode_cancel.Name = "button_pincode_cancel";
             this.button_pincode_cancel.Size = new System.Drawing.Size(120, 35);

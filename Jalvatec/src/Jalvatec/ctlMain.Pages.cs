@@ -31,7 +31,7 @@ namespace Jalvatec
         /// Each page button calls this first and then shows its own group, so only one settings
         /// group is visible at a time.
         /// </summary>
-        private void TurnOffSeetingPage()
+        private void TurnOffSettingPage()
         {
             button_Internet.Image = global::Jalvatec.Properties.Resources.BSe_Internet_off;
             button_pincode.Image = global::Jalvatec.Properties.Resources.BSe_Lock_off;
@@ -57,14 +57,14 @@ namespace Jalvatec
 
         private void button_Internet_Click(object sender, System.EventArgs e)
         {
-            TurnOffSeetingPage();
+            TurnOffSettingPage();
             this.button_Internet.Image = global::Jalvatec.Properties.Resources.BSe_Internet_on;
             this.groupBox_Authenticatior.Visible = true;
         }
 
         private void button_pincode_Click(object sender, System.EventArgs e)
         {
-            TurnOffSeetingPage();
+            TurnOffSettingPage();
             this.button_pincode.Image = global::Jalvatec.Properties.Resources.BSe_Lock_on;
             this.groupBox1_pin1.Visible = true;
             // The SIM group is shown only on the two platforms that switch slots through GPIO. The
@@ -82,7 +82,7 @@ namespace Jalvatec
 
         private void button_WirelessMode_Click(object sender, System.EventArgs e)
         {
-            TurnOffSeetingPage();
+            TurnOffSettingPage();
             this.button_WirelessMode.Image = global::Jalvatec.Properties.Resources.BSe_mode1_on;
             this.groupBox_WirelessMode.Visible = true;
             // On the debug screen the modem is never queried.
@@ -101,7 +101,7 @@ namespace Jalvatec
 
         private void button_About_Click(object sender, System.EventArgs e)
         {
-            TurnOffSeetingPage();
+            TurnOffSettingPage();
             this.button_About.Image = global::Jalvatec.Properties.Resources.BSe_About_on;
             this.groupBox_About.Visible = true;
         }
@@ -159,7 +159,7 @@ namespace Jalvatec
 
         #region SIM
         /// <summary>
-        /// The final TurnOffSeetingPage call hides the authenticator group that was shown just
+        /// The final TurnOffSettingPage call hides the authenticator group that was shown just
         /// above, so only the PIN and SIM groups stay visible.
         /// </summary>
         private void SwitchSIM()
@@ -176,7 +176,7 @@ namespace Jalvatec
             panel_NewProfile.Visible = false;
             panel_NewUserSetting.Visible = false;
 
-            TurnOffSeetingPage();
+            TurnOffSettingPage();
             this.button_pincode.Image = global::Jalvatec.Properties.Resources.BSe_Lock_on;
             this.groupBox1_pin1.Visible = true;
             this.groupBox1_SIM.Visible = true;
@@ -482,7 +482,7 @@ namespace Jalvatec
 
 
 
-        private void button_ApplyPingCode_Click(object sender, System.EventArgs e)
+        private void button_ApplyPinCode_Click(object sender, System.EventArgs e)
         {
             unsafe
             {
@@ -641,7 +641,7 @@ namespace Jalvatec
             string strUserID = textBox_UserID.Text;
             string strUserPWD = textBox_UserPWD.Text;
             int totalByte = 0;
-            FtpWebRequest http;
+            FtpWebRequest ftp;
             FileInfo fileRequest = new FileInfo(sUpLoadFile);
 
 
@@ -659,18 +659,18 @@ namespace Jalvatec
 
             try
             {
-                http = (FtpWebRequest)FtpWebRequest.Create(new Uri(sUploadFile));
-                http.Credentials = new NetworkCredential(strUserID, strUserPWD);
+                ftp = (FtpWebRequest)FtpWebRequest.Create(new Uri(sUploadFile));
+                ftp.Credentials = new NetworkCredential(strUserID, strUserPWD);
                 // KeepAlive is false, so each upload opens its own control connection and each loop
                 // pass is timed from a fresh connect.
-                http.KeepAlive = false;
-                http.Method = WebRequestMethods.Ftp.UploadFile;
-                http.UseBinary = true;
+                ftp.KeepAlive = false;
+                ftp.Method = WebRequestMethods.Ftp.UploadFile;
+                ftp.UseBinary = true;
                 // ContentLength comes from the local file sUpLoadFile, so the request announces
                 // exactly the number of bytes the loop below sends.
-                http.ContentLength = fileRequest.Length;
+                ftp.ContentLength = fileRequest.Length;
 
-                Stream strm = http.GetRequestStream();
+                Stream strm = ftp.GetRequestStream();
                 contentLen = fs.Read(buff, 0, buffLength);
                 while (contentLen != 0)
                 {
@@ -685,10 +685,10 @@ namespace Jalvatec
                 strm.Close();
                 fs.Close();
             }
-            catch (Exception a)
+            catch (Exception exc)
             {
                 gStop = true;
-                MessageBox.Show(a.Message, "Upload Error");
+                MessageBox.Show(exc.Message, "Upload Error");
             }
             finally
             {
@@ -707,7 +707,7 @@ namespace Jalvatec
             System.IO.FileStream fileSave = null;
             try
             {
-                FtpWebRequest http;
+                FtpWebRequest ftp;
                 // FileMode.Create truncates any earlier copy, so each pass writes the downloaded
                 // file from the start.
                 fileSave = new System.IO.FileStream(sDownLoadFile, System.IO.FileMode.Create);
@@ -719,11 +719,11 @@ namespace Jalvatec
                     sDownloadFile = "ftp://" + strSrvIP + "/upload.txt";
                 else
                     sDownloadFile = "ftp://" + strSrvIP + @"/" + strSrvPath + "/upload.txt";
-                http = (FtpWebRequest)FtpWebRequest.Create(new Uri(sDownloadFile));
-                http.Method = WebRequestMethods.Ftp.DownloadFile;
-                http.UseBinary = true;
-                http.Credentials = new NetworkCredential(strUserID, strUserPWD);
-                FtpWebResponse resp = (FtpWebResponse)http.GetResponse();
+                ftp = (FtpWebRequest)FtpWebRequest.Create(new Uri(sDownloadFile));
+                ftp.Method = WebRequestMethods.Ftp.DownloadFile;
+                ftp.UseBinary = true;
+                ftp.Credentials = new NetworkCredential(strUserID, strUserPWD);
+                FtpWebResponse resp = (FtpWebResponse)ftp.GetResponse();
                 Stream strm = resp.GetResponseStream();
 
                 int bufferSize = 2048;
@@ -746,10 +746,10 @@ namespace Jalvatec
                 fileSave.Close();
                 resp.Close();
             }
-            catch (Exception a)
+            catch (Exception exc)
             {
                 gStop = true;
-                MessageBox.Show(a.Message);
+                MessageBox.Show(exc.Message);
 
             }
             finally
@@ -856,11 +856,11 @@ namespace Jalvatec
             // ftp_Check only accepts 1 to 9, both give the same number.
             int figures, loop = System.Convert.ToInt32(textBox_Loop.Text, 16);
             long uploadSpeed, downloadSpeed, timeSpan2, timeSpan1;
-            // best_Upload and best_DLoad start at 10000 and only ever move down, so they end up
-            // holding the lowest speed seen. worst_Upload and worst_DLoad start at 0 and move up
-            // to the highest.
-            long best_Upload = 10000, worst_Upload = 0, ave_Upload = 0, ave_Download = 0;
-            long best_DLoad = 10000, worst_DLoad = 0;
+            // worst_Upload and worst_DLoad start at 10000 and only ever move down, so they end up
+            // holding the lowest speed seen. best_Upload and best_DLoad start at 0 and move up to
+            // the highest.
+            long worst_Upload = 10000, best_Upload = 0, ave_Upload = 0, ave_Download = 0;
+            long worst_DLoad = 10000, best_DLoad = 0;
             long uploadTotal = 0, downloadTotal = 0;
 
 
@@ -868,9 +868,9 @@ namespace Jalvatec
             // CrossOS.CsPath before opening.
             TextWriter writer = new StreamWriter(CrossOS.CsPath(Application.StartupPath.ToString() + @"\Plugins\Jalvatec\Log.txt"));
 
-            // olduploadSpeedsLoop keeps the requested pass count after loop counts down. The
-            // averages divide by it.
-            int olduploadSpeedsLoop = loop;
+            // requestedLoops keeps the pass count after loop counts down. The averages divide by
+            // it.
+            int requestedLoops = loop;
 
             while (loop > 0 && (!gStop))
             {
@@ -909,36 +909,34 @@ namespace Jalvatec
 
 
 
-                if (best_Upload > uploadSpeed)
-                    best_Upload = uploadSpeed;
-
-                if (best_DLoad > downloadSpeed)
-                    best_DLoad = downloadSpeed;
-
-                if (worst_Upload < uploadSpeed)
+                if (worst_Upload > uploadSpeed)
                     worst_Upload = uploadSpeed;
 
-                if (worst_DLoad < downloadSpeed)
+                if (worst_DLoad > downloadSpeed)
                     worst_DLoad = downloadSpeed;
+
+                if (best_Upload < uploadSpeed)
+                    best_Upload = uploadSpeed;
+
+                if (best_DLoad < downloadSpeed)
+                    best_DLoad = downloadSpeed;
 
                 uploadTotal = uploadTotal + uploadSpeed;
                 downloadTotal = downloadTotal + downloadSpeed;
 
                 // The running totals are divided by the full pass count, not by the passes done so
                 // far. With 3 passes at 300 KB/s each, the label reads 100, then 200, then 300.
-                ave_Download = downloadTotal / olduploadSpeedsLoop;
+                ave_Download = downloadTotal / requestedLoops;
 
                 label_Ave_DWLoad.Text = System.Convert.ToString(ave_Download);
-                // The Worst label shows best_DLoad, the minimum, and the best label shows
-                // worst_DLoad, the maximum. The upload labels below are paired the same way.
-                label_Worst_DWLoad.Text = System.Convert.ToString(best_DLoad);
-                label_best_DWLoad.Text = System.Convert.ToString(worst_DLoad);
+                label_Worst_DWLoad.Text = System.Convert.ToString(worst_DLoad);
+                label_best_DWLoad.Text = System.Convert.ToString(best_DLoad);
 
-                label_best_Upload.Text = System.Convert.ToString(worst_Upload);
-                label_Worst_Upload.Text = System.Convert.ToString(best_Upload);
-                label_ave_Upload.Text = System.Convert.ToString(uploadTotal / olduploadSpeedsLoop);
+                label_best_Upload.Text = System.Convert.ToString(best_Upload);
+                label_Worst_Upload.Text = System.Convert.ToString(worst_Upload);
+                label_ave_Upload.Text = System.Convert.ToString(uploadTotal / requestedLoops);
 
-                status = "Loop =" + System.Convert.ToString(olduploadSpeedsLoop) + " DL Speed= " + System.Convert.ToString(downloadSpeed) + "KB/S, UpLoad Speed = " + System.Convert.ToString(uploadSpeed) + "KB/S";
+                status = "Loop =" + System.Convert.ToString(requestedLoops) + " DL Speed= " + System.Convert.ToString(downloadSpeed) + "KB/S, UpLoad Speed = " + System.Convert.ToString(uploadSpeed) + "KB/S";
                 // Each pass adds one line with the time of day, in the "T" long time pattern, to
                 // Log.txt. The StreamWriter overwrites the log each time a test run starts.
                 writer.WriteLine(DateTime.Now.ToString("T") + "  " + status);
