@@ -9,8 +9,8 @@ namespace PluginHelper
     /// </summary>
     public class XmlDll
     {
-        Assembly a;
-        Type t;
+        Assembly helperAssembly;
+        Type xmlHelperType;
         object instancePlugin;
         /// <summary>
         /// 初始化xml并加载程序集，实例化插件主类。该方法必须被最先调用，否则无法使用DLL
@@ -21,14 +21,14 @@ namespace PluginHelper
             // The helper assembly is resolved by this relative file name, so it depends on the
             // process working directory, not on the path argument; only the config.xml location
             // follows that argument.
-            a = Assembly.LoadFrom("XmlHelper.dll");
-            t = a.GetType("XmlHelper.XmlHelper");
+            helperAssembly = Assembly.LoadFrom("XmlHelper.dll");
+            xmlHelperType = helperAssembly.GetType("XmlHelper.XmlHelper");
             //实例化插件类，构造函数中加载XML
             string xmlPath = Path.Combine(path, "config.xml");
-            object[] invokeEmpty = { xmlPath };
+            object[] args = { xmlPath };
             // The helper's constructor receives the full config.xml path, so every later call acts
             // on that one file for the lifetime of this object.
-            instancePlugin = Activator.CreateInstance(t, invokeEmpty);
+            instancePlugin = Activator.CreateInstance(xmlHelperType, args);
         }
 
         /// <summary>
@@ -67,10 +67,10 @@ namespace PluginHelper
             // When no instance exists, every operation is a no-op, and Get returns null.
             if (instancePlugin != null)
             {
-                object[] invokeEmpty = { node, element, value };
-                t.InvokeMember("Add",
+                object[] args = { node, element, value };
+                xmlHelperType.InvokeMember("Add",
                     BindingFlags.InvokeMethod,
-                    null, instancePlugin, invokeEmpty);
+                    null, instancePlugin, args);
             }
         }
 
@@ -83,10 +83,10 @@ namespace PluginHelper
         {
             if (instancePlugin != null)
             {
-                object[] invokeEmpty = { node, element };
-                t.InvokeMember("Remove",
+                object[] args = { node, element };
+                xmlHelperType.InvokeMember("Remove",
                     BindingFlags.InvokeMethod,
-                    null, instancePlugin, invokeEmpty);
+                    null, instancePlugin, args);
             }
         }
 
@@ -102,12 +102,12 @@ namespace PluginHelper
             string r = null;
             if (instancePlugin != null)
             {
-                object[] invokeEmpty = { node, element };
+                object[] args = { node, element };
                 // The cast assumes the helper's Get returns a string or null; any other return
                 // type throws InvalidCastException here.
-                r = (string)t.InvokeMember("Get",
+                r = (string)xmlHelperType.InvokeMember("Get",
                     BindingFlags.InvokeMethod,
-                    null, instancePlugin, invokeEmpty);
+                    null, instancePlugin, args);
             }
             return r;
         }
