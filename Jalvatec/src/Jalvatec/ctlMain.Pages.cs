@@ -581,23 +581,23 @@ namespace Jalvatec
                 }
                 else
                 {
-                    Byte[] arrnew;
-                    Byte[] arraa;
-                    arrnew = ACE.GetBytes(textBox_NewPinCode.Text);
-                    arraa = ACE.GetBytes(textBox_NewPinCodeAgain.Text);
+                    Byte[] arrNew;
+                    Byte[] arrAgain;
+                    arrNew = ACE.GetBytes(textBox_NewPinCode.Text);
+                    arrAgain = ACE.GetBytes(textBox_NewPinCodeAgain.Text);
 
                     try
                     {
                         // All three buffers stay pinned for the whole native call, so the garbage
                         // collector cannot move them while the modem reads them. A nonzero return
                         // counts as failure.
-                        fixed (Byte* q = arrnew)
+                        fixed (Byte* pNew = arrNew)
                         {
-                            fixed (Byte* w = arraa)
+                            fixed (Byte* pAgain = arrAgain)
                             {
                                 fixed (Byte* p = arr)
                                 {
-                                    if (HSPA.EWF_HSPA_ChangePinCode(p, q, w) != 0)
+                                    if (HSPA.EWF_HSPA_ChangePinCode(p, pNew, pAgain) != 0)
                                     {
                                         MessageBox.Show("Change Code Fail");
                                     }

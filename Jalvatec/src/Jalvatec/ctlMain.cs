@@ -526,14 +526,14 @@ namespace Jalvatec
             }
 
             //************* Get APN *******************
-            byte[] pbyVersion = new byte[20];
+            byte[] pbyName = new byte[20];
             if (gAPN == "") 
             {
                 try
                 {
-                    fixed (byte* str = pbyVersion)
+                    fixed (byte* str = pbyName)
                     {
-                        HSPA.EWF_HSPA_GetAPN(str, pbyVersion.Length);
+                        HSPA.EWF_HSPA_GetAPN(str, pbyName.Length);
                     }
                 }
                 catch (Exception Ex)
@@ -543,7 +543,7 @@ namespace Jalvatec
                 }
                 // ACE.GetString on the full 20-byte buffer; the string may carry trailing zero
                 // characters when the APN is shorter than the buffer.
-                gAPN = ACE.GetString(pbyVersion);
+                gAPN = ACE.GetString(pbyName);
                 gModifySetting = true;
             }
             
@@ -567,14 +567,14 @@ namespace Jalvatec
             //*************************************
 
             //******** Get Operator Name **********
-            fixed (byte* str = pbyVersion)
+            fixed (byte* str = pbyName)
             {
 
                 try
                 {
                     // The buffer is not cleared before this call, so if it writes fewer bytes, or
                     // none, leftover APN bytes can end up in the operator label.
-                    if (HSPA.EWF_HSPA_GetOperatorName(str, pbyVersion.Length) != 0)
+                    if (HSPA.EWF_HSPA_GetOperatorName(str, pbyName.Length) != 0)
                     {
                         if (platform == "ARK-2151V" || platform == "ARK-2121V")
                         {
@@ -596,7 +596,7 @@ namespace Jalvatec
             // The operator name also acts as a state flag: an empty label means "not registered"
             // to both the auto dial check and the retry logic in ShowConnectionSpeed, so the
             // buffer's unused zero bytes are left out of it.
-            this.label_OperatorName.Text = ACE.GetString(pbyVersion).TrimEnd('\0');
+            this.label_OperatorName.Text = ACE.GetString(pbyName).TrimEnd('\0');
 
             //Modify 2010.01.15
             if (System.IO.File.Exists(UserIniPath) == false)
@@ -1092,7 +1092,7 @@ namespace Jalvatec
             string PhoneNumber = gPhoneNumber;
             string UserName = gUserName;
             string Password = gPassword;
-            string Char = "";
+            string Domain = "";
 
             // The APN box stays locked while a dial is attempted or active, and is enabled again
             // only by the Disconnect button.
@@ -1109,7 +1109,7 @@ namespace Jalvatec
 
             try
             {
-                if (HSPA.EWF_HSPA_DialUpConnect(ProfileName, PhoneNumber, UserName, Password, Char) == 0)
+                if (HSPA.EWF_HSPA_DialUpConnect(ProfileName, PhoneNumber, UserName, Password, Domain) == 0)
                 {
                     label_Connect_Time.Text = "Connected fail";
 
