@@ -391,8 +391,8 @@ namespace Jalvatec
         {
             // 100 * 1000 = 100,000, so the loop writes 10,000 lines of "1234567890". With CRLF
             // line ends the file is 120,000 bytes.
-            int mb = 1000;
-            int filesize = (100) * mb;
+            int kb = 1000;
+            int filesize = 100 * kb;
             try
             {
                 // An existing file is reused as it is, whatever its size or content.

@@ -645,11 +645,11 @@ namespace Jalvatec
             FileInfo fileRequest = new FileInfo(sUpLoadFile);
 
 
-            String sUploadFile;
+            String sUploadUrl;
             if (strSrvPath == "")
-                sUploadFile = "ftp://" + strSrvIP + "/upload.txt";
+                sUploadUrl = "ftp://" + strSrvIP + "/upload.txt";
             else
-                sUploadFile = "ftp://" + strSrvIP + @"/" + strSrvPath + "/upload.txt";
+                sUploadUrl = "ftp://" + strSrvIP + @"/" + strSrvPath + "/upload.txt";
 
             int buffLength = 2048;
             byte[] buff = new byte[buffLength];
@@ -659,7 +659,7 @@ namespace Jalvatec
 
             try
             {
-                ftp = (FtpWebRequest)FtpWebRequest.Create(new Uri(sUploadFile));
+                ftp = (FtpWebRequest)FtpWebRequest.Create(new Uri(sUploadUrl));
                 ftp.Credentials = new NetworkCredential(strUserID, strUserPWD);
                 // KeepAlive is false, so each upload opens its own control connection and each loop
                 // pass is timed from a fresh connect.
@@ -711,15 +711,15 @@ namespace Jalvatec
                 // FileMode.Create truncates any earlier copy, so each pass writes the downloaded
                 // file from the start.
                 fileSave = new System.IO.FileStream(sDownLoadFile, System.IO.FileMode.Create);
-                string sDownloadFile;
+                string sDownloadUrl;
 
                 // This URL is built the same way as the upload URL, so both tests always point at
                 // one remote file.
                 if (strSrvPath == "")
-                    sDownloadFile = "ftp://" + strSrvIP + "/upload.txt";
+                    sDownloadUrl = "ftp://" + strSrvIP + "/upload.txt";
                 else
-                    sDownloadFile = "ftp://" + strSrvIP + @"/" + strSrvPath + "/upload.txt";
-                ftp = (FtpWebRequest)FtpWebRequest.Create(new Uri(sDownloadFile));
+                    sDownloadUrl = "ftp://" + strSrvIP + @"/" + strSrvPath + "/upload.txt";
+                ftp = (FtpWebRequest)FtpWebRequest.Create(new Uri(sDownloadUrl));
                 ftp.Method = WebRequestMethods.Ftp.DownloadFile;
                 ftp.UseBinary = true;
                 ftp.Credentials = new NetworkCredential(strUserID, strUserPWD);
